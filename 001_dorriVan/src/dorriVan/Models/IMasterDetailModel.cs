@@ -1,0 +1,9 @@
+namespace dorriVan.Models
+{
+    #region interfaces
+    public interface IMasterDetailModel
+    {
+        void ShowDialog(enDetailDialog mode);
+    }
+    #endregion
+}

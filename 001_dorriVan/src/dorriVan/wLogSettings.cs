@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Xml.Serialization;
+
+namespace dorriVan
+{
+    public class wLogSettings : wAppSettings
+    {
+        // Fields
+
+        private int selPageIndex;
+
+        // Methods
+
+        public static wLogSettings Create(String fileName)
+        {
+            try
+            {
+                wLogSettings result;
+
+                if (Storage.I.FileExist(fileName))
+                {
+                    using (Stream fileStream = Storage.I.GetFileStream(fileName))
+                    {
+                        result = DeserializeFromXML(typeof(wLogSettings), fileStream) as wLogSettings;
+                    }
+                }
+                else
+                {
+                    result = new wLogSettings();
+                    result.Save();
+                }
+                return result;
+            }
+            catch (Exception ex)
+            {
+                wLogger.I.Exception = ex;
+                return null;
+            }
+        }
+
+        public wLogSettings()
+            : base("wLogSettings.xml")
+        {
+            this.UseSystemColors = false;
+            this.UseSystemColorsTile = true;
+            this.SelectedPageIndex = 0;
+        }
+
+        // Properties
+
+        public bool UseSystemColors { get; set; }
+        public bool UseSystemColorsTile { get; set; }
+        public int SelectedPageIndex
+        {
+            get
+            {
+                return selPageIndex;
+            }
+            set
+            {
+                if (selPageIndex != value)
+                {
+                    selPageIndex = value;
+                    OnPropertyChanged("SelectedPageIndex");
+                }
+            }
+        }
+
+    }
+}

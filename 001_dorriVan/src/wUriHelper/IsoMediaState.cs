@@ -1,0 +1,9 @@
+namespace wUriHelper
+{
+    public delegate void IsoMediaStateEventHandler(object sender, enIsoMediaState state);
+
+    public enum enIsoMediaState
+    {
+        Ready, Playing, Recording
+    }
+}

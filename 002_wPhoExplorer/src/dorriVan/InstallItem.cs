@@ -1,0 +1,11 @@
+namespace dorriVan
+{
+    public class InstallItem : XapEntry
+    {
+        public InstallItem()
+        {
+            this.Title = "{title}";
+            this.Note = "{note}";
+        }
+    }
+}
