@@ -1,0 +1,15 @@
+// Stands in for the Windows Phone platform: what the phone tells about itself (here: this process and machine).
+using System;
+using System.Diagnostics;
+
+namespace Microsoft.Phone.Info
+{
+    public static class DeviceStatus
+    {
+        public static string DeviceName { get { return Environment.MachineName; } }
+        public static string DeviceManufacturer { get { return "Windows Phone stand-in"; } }
+        public static long DeviceTotalMemory { get { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; } }
+        public static long ApplicationCurrentMemoryUsage { get { return Process.GetCurrentProcess().WorkingSet64; } }
+        public static long ApplicationPeakMemoryUsage { get { return Process.GetCurrentProcess().PeakWorkingSet64; } }
+    }
+}
