@@ -124,6 +124,7 @@ namespace dorriVan
             {
 
                 OrderAndFilter(ref rawItems);
+                Items.Clear();
                 Items.AddRange(rawItems, action);
 
             }

@@ -38,7 +38,7 @@ namespace dorriVan
 
         public string GetYText(double y)
         {
-            return string.Format("{0:0.00}", y + 0.05);
+            return string.Format("{0:0.00}", y);
         }
         #endregion
 

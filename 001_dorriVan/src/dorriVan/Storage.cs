@@ -310,7 +310,7 @@ namespace dorriVan
             double sz = (double)size;
             string speicher = "Bytes";
 
-            if (size >1024)
+            if (size >1023)
             {
                 speicher = "KB";
                 sz = size / 1024.0;

@@ -22,6 +22,7 @@ namespace dorriVan
         /// </summary>
         public ZipHelper()
         {
+            stg = Storage.I;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace dorriVan
 {
     public enum enActionState
     {
-        Ready, InProgress, Canceling, Done, Error
+        Ready, InProgress, Canceling, Done, Error, Completed
     }
 
     public enum enXapHelper

@@ -45,6 +45,7 @@ namespace dorriVan
         private void lstItems_DoubleTap(object sender, GestureEventArgs e)
         {
             var Model = (Models.IMasterDetailModel)DataContext;
+            ((IBaseEntryModel)DataContext).Select(lstItems.SelectedItem);
             Model.ShowDialog(enDetailDialog.Edit);            
         }
 

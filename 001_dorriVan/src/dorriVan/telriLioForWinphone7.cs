@@ -62,6 +62,7 @@ namespace dorriVan
             // Items must be BaseEntry instances, because the handler casts every added and removed
             // item to that type.
             base.SelectionChanged += new SelectionChangedEventHandler(MUI_ListBox_SelectionChanged);
+            base.Hold += new System.EventHandler<GestureEventArgs>(MUI_ListBox_Hold);
         }
 
         /// <summary>
@@ -346,6 +347,7 @@ namespace dorriVan
             {
                 wLogger.I.Exception = exception;
             }
+            sfTextRefresh = true;
             BindingExpression bindingExpression = base.GetBindingExpression(ValueProperty);
             if (bindingExpression != null)
             {

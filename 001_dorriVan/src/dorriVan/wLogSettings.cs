@@ -24,11 +24,12 @@ namespace dorriVan
                     using (Stream fileStream = Storage.I.GetFileStream(fileName))
                     {
                         result = DeserializeFromXML(typeof(wLogSettings), fileStream) as wLogSettings;
+                        result.FileName = fileName;
                     }
                 }
                 else
                 {
-                    result = new wLogSettings();
+                    result = new wLogSettings { FileName = fileName };
                     result.Save();
                 }
                 return result;

@@ -73,7 +73,7 @@ namespace dorriVan
         /// <summary>
         /// Add an AppBar Button
         /// </summary>
-        public void AddAppBarIconButton(string text,EventHandler clickEvent, string iconUri, bool asFirst)
+        public void AddAppBarIconButton(string text,EventHandler clickEvent, string iconUri, bool asFirst = false)
         {
             ApplicationBarIconButton tmpIconButton = new ApplicationBarIconButton();
             tmpIconButton.IconUri = new Uri(iconUri, UriKind.Relative);                                                    

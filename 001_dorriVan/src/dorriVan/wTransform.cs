@@ -8,7 +8,7 @@ namespace dorriVan
 
     public enum enDataState
     {
-        None, Loading, Loaded
+        None, Loading, Loaded, Ready
     };
 
     public enum enDetailDialog

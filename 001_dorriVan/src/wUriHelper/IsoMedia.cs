@@ -217,8 +217,7 @@ namespace wUriHelper
         {
             using (Stream ws = Storage.I.GetFileStream(fullFileName))
             {
-                byte[] soundData = new byte[wavFile.Stream.Length];
-                ws.Read(soundData, 0, soundData.Length);
+                wavFile.Read(ws);
             }
         }
     }
