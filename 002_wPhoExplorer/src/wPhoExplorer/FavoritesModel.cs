@@ -5,23 +5,18 @@ using System.IO;
 using dradaRex;
 using System.Windows;
 using dorriVan;
-using dorriVan.Account;
 using Microsoft.Phone.Controls;
 using System.Windows.Controls;
 using System.Collections;
-using dorriVan.Addons;
 using Microsoft.Phone.Tasks;
 using System.Windows.Media.Imaging;
 using System.IO.IsolatedStorage;
 using System.Runtime.CompilerServices;
-using dorriVan.Extensions;
-using dorriVan.Timing;
 using System.Xml.Serialization;
 using wxNativeCOM;
 
 namespace wPhoExplorer
 {
-    public enum enFavorites { RemoveFromFavorites,ShowFullPath};
 
     public class FavoritesModelSTG : ActionPopupStorage<FolderItem>
     {
@@ -89,12 +84,12 @@ namespace wPhoExplorer
             Helper.Invoke(delegate()
                 {
                     string fullName = folderItem.Title;
-                    InputPrompt.Show(Localization.wAppResources.Input, Localization.wAppResources.Name, fullName, false, (s, ea) =>
+                    InputPrompt.Show(global::Localization.wAppResources.Input, global::Localization.wAppResources.Name, fullName, false, (s, ea) =>
                         {
                             if (ea.PopUpResult == PopUpResult.Ok)
                             {
                                 if (ea.Result == "")
-                                    MessageBox.Show(Localization.wAppResources.FieldIsEmpty);
+                                    MessageBox.Show(global::Localization.wAppResources.FieldIsEmpty);
                                 else
                                 {
                                     folderItem.Title = ea.Result;
@@ -302,10 +297,9 @@ namespace wPhoExplorer
 
         public FileItem SelectedFile
         {
-            get { return sFile; }
-            set { sFile = value; OnPropertyChanged("SelectedFile"); }
+            get { return SelectedItem; }
+            set { SelectedItem = value; OnPropertyChanged("SelectedFile"); }
         }
-        private FileItem sFile;
 
         public string CurrentPath
         {
@@ -345,14 +339,14 @@ namespace wPhoExplorer
 
         private void RefreshFiles()
         {
-            wLogger.NotifyProgress(Localization.wAppResources.Loading);
+            wLogger.NotifyProgress(global::Localization.wAppResources.Loading);
            
             string pattern;
             try
             {
-                pattern = CurrentPath;
-                string FolderFullPath = System.IO.Path.Combine(CurrentPath, pattern);
-                List<DirectoryX> dir = DirectoryX.GetFilesAndFolders(System.IO.Path.Combine(FolderFullPath,"*.*"));
+                pattern = Filter == "" ? "*.*" : "*" + Filter + "*";
+                string FolderFullPath = CurrentPath;
+                List<DirectoryX> dir = DirectoryX.GetFilesAndFolders(System.IO.Path.Combine(FolderFullPath, pattern));
 
                 Helper.Invoke(() =>
                     {

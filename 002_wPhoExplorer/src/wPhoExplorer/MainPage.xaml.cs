@@ -69,7 +69,7 @@ namespace wPhoExplorer
         {
             try
             {
-                piFolder.Header = Model.I.Folders.CurrentPath == "\\" ? "\\" : System.IO.Path.GetFileName(Model.I.Folders.CurrentPath) + "\\";
+                piFolder.Header = Model.I.Folders.CurrentPath == "\\" ? "\\" : System.IO.Path.GetFileName(Model.I.Folders.CurrentPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)) + "\\";
             }
             catch
             {
@@ -154,6 +154,8 @@ namespace wPhoExplorer
         
         private void miRefresh_Click(object sender, EventArgs e)
         {
+            Model.I.Folders.RefreshFolders();
+            Model.I.Files.Refresh();
         }
 
         private void miRestart_Click(object sender, EventArgs e)

@@ -61,6 +61,10 @@ namespace wPhoExplorer
 
         internal void ShowPopup()
         {
+            if (SelectedPanoramaIndex == 0)
+            {
+                Favorites.ShowPopup(null);
+            }
             if (SelectedPanoramaIndex == 1)
             {
                 Folders.ShowPopup(null);
@@ -68,6 +72,10 @@ namespace wPhoExplorer
             if (SelectedPanoramaIndex == 2)
             {
                 Files.ShowPopup(null);
+            }
+            if (SelectedPanoramaIndex == 3)
+            {
+                Installed.ShowPopup(null);
             }
         }
     }

@@ -1,0 +1,32 @@
+using System;
+using System.Windows;
+using Microsoft.Phone.Controls;
+using dorriVan;
+
+namespace wPhoExplorer
+{
+    public class App : Application
+    {
+        #region RootFrame
+        /// <summary>
+        /// The frame that hosts the app's pages; the start page comes from WMAppManifest.xml.
+        /// </summary>
+        public PhoneApplicationFrame RootFrame { get; private set; }
+        #endregion // RootFrame
+
+        #region Construction
+        public App()
+        {
+            try
+            {
+                RootFrame = new PhoneApplicationFrame();
+                RootVisual = RootFrame;
+            }
+            catch (Exception ex)
+            {
+                wLogger.I.Exception = ex;
+            }
+        }
+        #endregion // Construction
+    }
+}
