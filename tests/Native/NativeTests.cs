@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using System.Windows.Media.Imaging;
+using dorriVan;
+using Microsoft.Xna.Framework.Media;
+using WindowsPhone.Host;
+using WindowsPhone.Native;
+using wxNativeCOM;
+using Xunit;
+
+namespace Tests.Native
+{
+    [Collection("phone")]
+    public class NativeTests
+    {
+        /// <summary>A fresh device root; returns it.</summary>
+        static string NewDevice()
+        {
+            Device.Root = Path.Combine(Path.GetTempPath(), "wphone-native-" + Guid.NewGuid().ToString("N"));
+            return Device.Root;
+        }
+
+        static string Names(IEnumerable<DirectoryX> items)
+        {
+            return string.Join(",", items.Select(i => i.RAW.cFileName).OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void DirectoryX_lists_the_files_and_folders_of_a_folder()
+        {
+            string root = NewDevice();
+            Directory.CreateDirectory(Path.Combine(root, "Docs", "Sub"));
+            File.WriteAllText(Path.Combine(root, "Docs", "a.txt"), "hello");
+
+            List<DirectoryX> items = DirectoryX.GetFilesAndFolders("\\Docs\\*.*");
+            Assert.Equal("Sub,a.txt", Names(items));
+            WIN32_FIND_DATA file = items.Single(i => i.RAW.cFileName == "a.txt").RAW;
+            Assert.Equal(FileAttributes.Archive, file.dwFileAttributes);
+            Assert.Equal(5, file.GetFileSize());
+            Assert.InRange(file.ftLastWriteTime.GetDateTime(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+            Assert.InRange(file.ftCreationTime.GetDateTime(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+            Assert.Equal(FileAttributes.Directory, items.Single(i => i.RAW.cFileName == "Sub").RAW.dwFileAttributes);
+
+            DirectoryItem docs = DirectoryX.GetDirectories("\\").Single();
+            Assert.Equal("Docs", docs.ToString());
+            Assert.Equal("\\Docs", docs.FullPath);
+            Assert.True(DirectoryX.Exists("\\Docs\\Sub"));
+            Assert.False(DirectoryX.Exists("\\Docs\\a.txt"));
+        }
+
+        [Fact]
+        public void StorageX_copies_cuts_and_removes_files_and_folders()
+        {
+            string root = NewDevice();
+            Assert.True(FileX.CreateDirectory("\\A"));
+            Assert.True(FileX.CreateDirectory("\\B"));
+            Assert.True(FileX.CreateDirectory("\\A\\Sub"));
+            File.WriteAllText(Path.Combine(root, "A", "one.txt"), "1");
+            File.WriteAllText(Path.Combine(root, "A", "Sub", "two.txt"), "22");
+
+            Assert.True(StorageX.CopyFiles(new List<FileItem> { new FileItem { FullFileName = "\\A\\one.txt" } }, "\\B", false));
+            Assert.Equal("1", File.ReadAllText(Path.Combine(root, "B", "one.txt")));
+            Assert.True(File.Exists(Path.Combine(root, "A", "one.txt")));
+            Assert.True(StorageX.CopyFiles(new List<FileItem> { new FileItem { FullFileName = "\\B\\one.txt" } }, "\\A\\Sub", true));
+            Assert.False(File.Exists(Path.Combine(root, "B", "one.txt")));
+            Assert.True(File.Exists(Path.Combine(root, "A", "Sub", "one.txt")));
+
+            Assert.True(StorageX.CopyDir("\\A", "\\B", false, false));
+            Assert.Equal("22", File.ReadAllText(Path.Combine(root, "B", "A", "Sub", "two.txt")));
+            Assert.False(StorageX.CopyDir("\\B\\A", "\\", true, false));
+            Assert.Equal(183, FileX.ErrorCode);
+            Assert.True(FileX.RenameDirectory("\\B\\A", "\\B\\C"));
+            Assert.True(StorageX.CopyDir("\\B\\C", "\\", true, false));
+            Assert.Equal("Sub,one.txt", Names(DirectoryX.GetFilesAndFolders("\\C\\*")));
+            Assert.Equal("", Names(DirectoryX.GetFilesAndFolders("\\B\\*")));
+
+            Assert.True(StorageX.RemoveDir("\\A"));
+            Assert.False(Directory.Exists(Path.Combine(root, "A")));
+            Assert.Equal("B,C", Names(DirectoryX.GetFilesAndFolders("\\*.*")));
+        }
+
+        [Fact]
+        public void Attributes_set_are_read_back()
+        {
+            string root = NewDevice();
+            File.WriteAllText(Path.Combine(root, "x.txt"), "x");
+            var set = FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReadOnly;
+
+            Assert.True(FileX.SetFileAttributes("\\x.txt", set));
+            var data = new WIN32_FILE_ATTRIBUTE_DATA();
+            Assert.True(FileX.GetFileAttributes("\\x.txt", GET_FILEEX_INFO_LEVELS.GetFileExInfoStandard, ref data));
+            Assert.Equal(set, data.dwFileAttributes);
+            Assert.Equal(1, data.GetFileSize());
+
+            Assert.True(FileX.SetFileAttributes("\\x.txt", FileAttributes.Normal));
+            var find = new WIN32_FIND_DATA();
+            Assert.True(FileX.GetFindData("\\x.txt", ref find));
+            Assert.Equal(FileAttributes.Normal, find.dwFileAttributes);
+            Assert.Equal("x.txt", find.cFileName);
+        }
+
+        [Fact]
+        public void Disk_free_space_is_the_device_roots()
+        {
+            string root = NewDevice();
+            var drive = new DriveInfo(root);
+            StorageInfo s = default(StorageInfo);
+
+            Assert.True(FileX.GetDiskFreeSpaceEx(ref s));
+            Assert.Equal((ulong)drive.TotalSize, s.TotalNumberOfBytes);
+            Assert.InRange(s.FreeBytesAvailable, 1UL, s.TotalNumberOfBytes);
+            Assert.InRange(s.TotalNumberOfFreeBytes, s.FreeBytesAvailable, s.TotalNumberOfBytes);
+            Assert.InRange(s.FreePercentage, 0.000001, 100);
+        }
+
+        [Fact]
+        public void The_screen_is_saved_to_the_pictures()
+        {
+            NewDevice();
+            Display.Pixels = Enumerable.Repeat(unchecked((int)0xFF2040C0), Display.Width * Display.Height).ToArray();
+            try
+            {
+                ScreenX.SaveScreenToPictures();
+                Assert.True(Ui.WaitIdle());
+            }
+            finally
+            {
+                Display.Pixels = new int[Display.Width * Display.Height];
+            }
+
+            Picture picture = new MediaLibrary().Pictures.Single();
+            Assert.StartsWith("SC_", picture.Name);
+            var bitmap = new WriteableBitmap(1, 1);
+            bitmap.LoadJpeg(picture.GetImage());
+            Assert.Equal(480 * 800, bitmap.Pixels.Length);
+            int p = bitmap.Pixels[400 * 480 + 240];
+            Assert.InRange((p >> 16) & 0xFF, 0x18, 0x28);
+            Assert.InRange((p >> 8) & 0xFF, 0x38, 0x48);
+            Assert.InRange(p & 0xFF, 0xB8, 0xC8);
+        }
+
+        [Fact]
+        public void A_missing_file_fails_with_a_named_error()
+        {
+            NewDevice();
+            var find = new WIN32_FIND_DATA();
+
+            Assert.False(FileX.GetFindData("\\missing.txt", ref find));
+            Assert.Equal(2, FileX.ErrorCode);
+            Assert.Equal("The system cannot find the file specified.", SystemX.GetErrorMessage(FileX.ErrorCode));
+            Assert.False(FileX.Delete("\\nowhere\\missing.txt", false));
+            Assert.Equal(3, FileX.ErrorCode);
+            Assert.Equal("The system cannot find the path specified.", SystemX.GetErrorMessage(FileX.ErrorCode));
+        }
+    }
+}
