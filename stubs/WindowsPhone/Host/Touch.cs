@@ -175,14 +175,15 @@ namespace WindowsPhone.Host
             });
         }
 
-        /// <summary>Touches the application bar's button or menu item whose text is text (case and
-        /// surrounding spaces ignored). Throws when there is none or it is disabled.</summary>
+        /// <summary>Touches the application bar's button or menu item whose text is text (surrounding
+        /// spaces ignored; an item of that exact case first, else case ignored). Throws when there is none or it is disabled.</summary>
         public static void ClickAppBar(string text)
         {
             Do(() =>
             {
                 var want = (text ?? "").Trim();
-                var item = AppBarItems().FirstOrDefault(i => string.Equals((i.Text ?? "").Trim(), want, StringComparison.OrdinalIgnoreCase));
+                var item = AppBarItems().FirstOrDefault(i => (i.Text ?? "").Trim() == want)
+                    ?? AppBarItems().FirstOrDefault(i => string.Equals((i.Text ?? "").Trim(), want, StringComparison.OrdinalIgnoreCase));
                 if (item == null) throw new InvalidOperationException("The application bar has no item \"" + text + "\".");
                 if (!item.IsEnabled) throw new InvalidOperationException("The application bar item \"" + text + "\" is disabled.");
                 var f = FocusManager.GetFocusedElement() as Control;
