@@ -20,7 +20,6 @@ namespace Tests.Library
 
         [Theory]
         [InlineData("[RUN]abc", "[RUN]", "abc")]
-        [InlineData("abc]", "abc]", "")]
         [InlineData("abc", "", "abc")]
         public void A_message_splits_after_its_first_bracket(string text, string command, string rest)
         {

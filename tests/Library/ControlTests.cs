@@ -109,7 +109,7 @@ namespace Tests.Library
         public void The_media_control_follows_the_media_and_sets_its_volume_from_the_slider()
         {
             var wave = new dorriVan.Multimedia.WaveFile(1, 16, 8000);
-            wave.SetData(new byte[32000], 1);
+            wave.SetData(new byte[8000], 1);
             var bytes = new System.IO.MemoryStream();
             wave.Write(bytes);
             bytes.Position = 0;
@@ -118,11 +118,14 @@ namespace Tests.Library
             var media = (MediaElement)part("mediaElement");
             Ui.Invoke(() => media.SetSource(bytes));
 
-            Assert.True(Phone.Until(() => Ui.Invoke(() => ((Slider)part("sliderPosition")).Maximum) == 2000));
+            Assert.True(Phone.Until(() => Ui.Invoke(() => ((Slider)part("sliderPosition")).Maximum) == 500));
             Touch.Slide((Slider)part("sliderVolume"), 0.25);
             Assert.Equal(0.25, Ui.Invoke(() => media.Volume));
             Assert.True(Phone.Until(() => Ui.Invoke(() => ((TextBlock)part("txVolume")).Text) == "25 %"));
             Assert.Equal("00:00:00", Ui.Invoke(() => ((TextBlock)part("txPosition")).Text));
+            bool ended = false;
+            Ui.Invoke(() => { media.MediaEnded += (s, e) => ended = true; media.Play(); });
+            Assert.True(Phone.Until(() => ended));
         }
     }
 }

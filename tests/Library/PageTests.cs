@@ -47,7 +47,7 @@ namespace Tests.Library
         static T Shown<T>(Func<T, bool> also = null) where T : class
         {
             Assert.True(Phone.Until(() => { var p = Ui.Page as T; return p != null && (also == null || also(p)); }));
-            Ui.Settle();
+            Ui.WaitIdle();
             return (T)(object)Ui.Page;
         }
 
@@ -125,12 +125,13 @@ namespace Tests.Library
             Assert.True(Phone.Until(() => Ui.Invoke(() => page.SelectedPanoramaIndex) == 1));
             Assert.Same(pan.Items[2], Ui.Invoke(() => pan.DefaultItem));
 
-            Touch.ClickAppBar(wAppResources.About);
-            var about = Shown<dradaRex.pgAbout>();
+            Ui.Invoke(() => page.SetAppBarMenuItems(wAppResources.About, "Info"));
+            Touch.ClickAppBar("Info");
+            Shown<dradaRex.pgAbout>();
             Assert.Equal(wAppResources.About, Ui.Find<wLayoutGrid>("LayoutGrid").Title);
             Assert.StartsWith(wAppResources.Version + ": ", Ui.Find<TextBlock>("txVersion").Text);
             Touch.Back();
-            Assert.Single(Touch.AppBarItems(), i => i.Text == wAppResources.About);
+            Assert.Single(Touch.AppBarItems(), i => i.Text == "Info");
         }
 
         [Fact]

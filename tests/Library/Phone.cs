@@ -46,7 +46,7 @@ namespace Tests.Library
             if (Ui.Page != null) return;
             Ui.Invoke(() => Ui.Frame.Navigate(new Uri("/tests;component/Library/MainLikePage.xaml", UriKind.Relative)));
             Until(() => Ui.Page != null);
-            Ui.Settle();
+            Ui.WaitIdle();
         }
 
         /// <summary>Makes a control on the UI thread and shows it in an open popup (the previous one closes).</summary>

@@ -28,7 +28,7 @@ namespace Tests.Library
             string file = Phone.NewFolder() + ".xml";
             var created = wLogSettings.Create(file);
             Assert.True(created.UseSystemColorsTile);
-            Assert.True(Storage.I.GetTextFromFile(file).Contains("<UseSystemColorsTile>true<"));
+            Assert.Contains("<UseSystemColorsTile>true<", Storage.I.GetTextFromFile(file));
 
             created.SelectedPageIndex = 2;
             created.Save();

@@ -72,6 +72,7 @@ namespace dorriVan
                             || ev.state == global::ApplicationApi.Application.InstallationState.AppRemoveCompleted
                             || ev.state == global::ApplicationApi.Application.InstallationState.AppUpdateCompleted)
                         {
+                            ((XapEntry)base.ActionEntry).Installed = IsInstalled(((XapEntry)base.ActionEntry).Guid);
                             OnActionCompleted(enActionState.Completed);
                             fl = true;
                         }

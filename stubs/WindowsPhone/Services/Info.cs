@@ -6,8 +6,6 @@ namespace Microsoft.Phone.Info
 {
     public static class DeviceStatus
     {
-        public static string DeviceName { get { return Environment.MachineName; } }
-        public static string DeviceManufacturer { get { return "Windows Phone stand-in"; } }
         public static long DeviceTotalMemory { get { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; } }
         public static long ApplicationCurrentMemoryUsage { get { return Process.GetCurrentProcess().WorkingSet64; } }
         public static long ApplicationPeakMemoryUsage { get { return Process.GetCurrentProcess().PeakWorkingSet64; } }

@@ -21,14 +21,15 @@ namespace System.IO.IsolatedStorage
 
     public sealed class IsolatedStorageFile : IDisposable
     {
-        readonly string root;
+        /// <summary>The store's folder, found at each use: it follows the device root and ProductID when the host moves them.</summary>
+        string root { get { return Device.MapPath(@"\Applications\Data\" + Device.ProductId + @"\Data\IsolatedStore"); } }
         bool disposed;
 
-        IsolatedStorageFile(string root) { this.root = root; }
+        IsolatedStorageFile() { }
 
         public static IsolatedStorageFile GetUserStoreForApplication()
         {
-            var store = new IsolatedStorageFile(Device.MapPath(@"\Applications\Data\" + Device.ProductId + @"\Data\IsolatedStore"));
+            var store = new IsolatedStorageFile();
             Directory.CreateDirectory(store.Map(@"Shared\ShellContent"));
             Directory.CreateDirectory(store.Map(@"shared\transfers"));
             return store;
