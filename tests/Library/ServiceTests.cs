@@ -61,7 +61,7 @@ namespace Tests.Library
             Assert.Equal("isostore:/Shared/ShellContent/Background.jpg", tile.BackgroundImage.OriginalString);
             Assert.Equal("isostore:/Shared/ShellContent/Background2.jpg", tile.BackBackgroundImage.OriginalString);
             foreach (var f in new[] { "Background.jpg", "Background2.jpg" })
-                Assert.Equal(0xFF, ((System.IO.MemoryStream)Storage.I.GetMemoryStream("Shared/ShellContent/" + f)).ToArray()[0]);
+                Assert.True(Phone.Until(() => { try { var jpeg = (System.IO.MemoryStream)Storage.I.GetMemoryStream("Shared/ShellContent/" + f); return jpeg.Length > 0 && jpeg.ToArray()[0] == 0xFF; } catch (System.IO.IOException) { return false; } }));
             Assert.IsType<PeriodicTask>(ScheduledActionService.Find(agent));
             TileHelper.StopAgentIfStarted(agent);
             Assert.Null(ScheduledActionService.Find(agent));

@@ -22,11 +22,12 @@ namespace Tests.Library
             return ms;
         }
 
-        static ActionEntry Run(XapEntry entry, Action<XapEntry, ActionWorkerEventHandler> job)
+        /// <summary>Runs the job and gives the entry's state text as it completed.</summary>
+        static string Run(XapEntry entry, Action<XapEntry, ActionWorkerEventHandler> job)
         {
-            ActionEntry done = null;
+            string done = null;
             var finished = new ManualResetEventSlim();
-            job(entry, (w, e) => { done = e; finished.Set(); });
+            job(entry, (w, e) => { done = e.EventArgs.StateInfo; finished.Set(); });
             Assert.True(finished.Wait(15000));
             return done;
         }
@@ -49,9 +50,9 @@ namespace Tests.Library
             {
                 var app = Guid.NewGuid();
                 string file = Phone.NewFolder() + "/demo.xap";
-                var entry = new XapEntry { Title = "Demo", FileName = file, Guid = app, GUID = app.ToString() };
+                var entry = new XapEntry { Title = "Demo", FileName = file, Guid = app };
                 Storage.I.CreateFile(file, Xap(app, "Demo"));
-                Assert.Equal(Localization.wAppResources.Finished, Run(entry, XapWorker.Install).EventArgs.StateInfo);
+                Assert.Equal(Localization.wAppResources.Finished, Run(entry, XapWorker.Install));
                 Assert.Equal("Demo", TitleOf(app));
                 Assert.True(Phone.Until(() => entry.Installed));
 
@@ -78,8 +79,8 @@ namespace Tests.Library
             try
             {
                 Storage.I.CreateFile(file, Xap(app, "Other"));
-                var entry = new XapEntry { Title = "Other", FileName = file, Guid = app, GUID = app.ToString() };
-                Assert.Contains(Localization.wAppResources.Problem, Run(entry, XapWorker.Uninstall).EventArgs.StateInfo);
+                var entry = new XapEntry { Title = "Other", FileName = file, Guid = app };
+                Assert.Contains(Localization.wAppResources.Problem, Run(entry, XapWorker.Uninstall));
             }
             finally { Device.ProductId = null; }
         }

@@ -5,12 +5,10 @@ namespace dorriVan
     public class XapEntry : ActionEntry
     {
         private bool installed;
-        private Guid guid;
 
         public XapEntry()
         {
             installed = false;
-            guid = Guid.Empty;
         }
 
         /// <summary>
@@ -30,14 +28,18 @@ namespace dorriVan
         }
 
         /// <summary>
-        /// ProductID of the app in the app registry.
+        /// ProductID of the app in the app registry: the entry's GUID, which the registry is given.
         /// </summary>
         public Guid Guid
         {
-            get { return guid; }
+            get
+            {
+                Guid g;
+                return Guid.TryParse(GUID, out g) ? g : Guid.Empty;
+            }
             set
             {
-                guid = value;
+                GUID = value.ToString();
                 OnPropertyChanged("Guid");
             }
         }
