@@ -516,8 +516,6 @@ namespace System.Windows.Controls
         public static void SetZIndex(UIElement element, int value) { element.SetValue(ZIndexProperty, value); }
     }
 
-    public class VirtualizingStackPanel : StackPanel { }
-    public class WrapPanel : Panel { public Orientation Orientation { get; set; } }
     #endregion
 
     [ContentProperty("Child")]

@@ -219,19 +219,6 @@ namespace System.Windows.Controls
         }
     }
 
-    /// <summary>In an items control's template: where its containers are shown.</summary>
-    public sealed class ItemsPresenter : FrameworkElement
-    {
-        internal override IEnumerable<UIElement> VisualChildren
-        {
-            get
-            {
-                var owner = TemplatedParent as ItemsControl;
-                return owner == null ? Enumerable.Empty<UIElement>() : owner.containers.ToList();
-            }
-        }
-    }
-
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
     public class SelectionChangedEventArgs : RoutedEventArgs

@@ -163,22 +163,6 @@ namespace System.Windows.Controls
 
     public class Button : ButtonBase { }
 
-    public class HyperlinkButton : ButtonBase
-    {
-        public Uri NavigateUri { get; set; }
-        public string TargetName { get; set; }
-
-        protected override void OnClick()
-        {
-            base.OnClick();
-            if (NavigateUri != null)
-            {
-                var frame = Application.Current == null ? null : Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame;
-                if (frame != null) frame.Navigate(NavigateUri);
-            }
-        }
-    }
-
     public class CheckBox : ToggleButton { }
 
     public class RadioButton : ToggleButton
@@ -415,12 +399,6 @@ namespace System.Windows.Controls.Primitives
         }
     }
 
-    public class RepeatButton : ButtonBase
-    {
-        public int Delay { get; set; }
-        public int Interval { get; set; }
-    }
-
     public class ToggleButton : ButtonBase
     {
         public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false, (d, e) => ((ToggleButton)d).CheckedChanged((bool?)e.NewValue)));
@@ -487,14 +465,4 @@ namespace System.Windows.Controls.Primitives
         }
     }
 
-    public sealed class Thumb : Control
-    {
-        public bool IsDragging { get { return false; } }
-    }
-
-    public sealed class ScrollBar : RangeBase
-    {
-        public Orientation Orientation { get; set; }
-        public double ViewportSize { get; set; }
-    }
 }

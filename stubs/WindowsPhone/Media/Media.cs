@@ -90,13 +90,6 @@ namespace System.Windows.Media
         public AlignmentY AlignmentY { get; set; }
     }
 
-    public sealed class ImageBrush : TileBrush
-    {
-        public ImageSource ImageSource { get; set; }
-        public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
-        public event EventHandler<RoutedEventArgs> ImageOpened;
-    }
-
     public class FontFamily
     {
         public FontFamily(string familyName) { Source = familyName; }
@@ -129,13 +122,6 @@ namespace System.Windows.Media
         public double CenterY { get; set; }
     }
 
-    public sealed class RotateTransform : Transform
-    {
-        public double Angle { get; set; }
-        public double CenterX { get; set; }
-        public double CenterY { get; set; }
-    }
-
     public sealed class CompositeTransform : Transform
     {
         public CompositeTransform() { ScaleX = 1; ScaleY = 1; }
@@ -148,28 +134,11 @@ namespace System.Windows.Media
         public double CenterY { get; set; }
     }
 
-    public sealed class MatrixTransform : Transform { }
-
-    public sealed class TransformGroup : Transform
-    {
-        readonly List<Transform> children = new List<Transform>();
-        public IList<Transform> Children { get { return children; } }
-    }
-
     public abstract class Projection : DependencyObject { }
 
-    public sealed class PlaneProjection : Projection
-    {
-        public double RotationX { get; set; }
-        public double RotationY { get; set; }
-        public double RotationZ { get; set; }
-    }
-
     public abstract class CacheMode : DependencyObject { }
-    public sealed class BitmapCache : CacheMode { }
 
     public abstract class Geometry : DependencyObject { }
-    public sealed class RectangleGeometry : Geometry { public Rect Rect { get; set; } }
 
     /// <summary>Walks the element tree: panels' children, borders' child, content, applied templates,
     /// list item containers and popups' child.</summary>
@@ -211,7 +180,6 @@ namespace System.Windows.Media
 namespace System.Windows.Media.Animation
 {
     public enum FillBehavior { HoldEnd, Stop }
-    public enum RepeatBehaviorType { Count, Duration, Forever }
 
     public abstract class Timeline : DependencyObject
     {
@@ -237,12 +205,6 @@ namespace System.Windows.Media.Animation
         public static void SetTargetProperty(Timeline element, PropertyPath path) { }
     }
 
-    public sealed class DoubleAnimation : Timeline
-    {
-        public double? From { get; set; }
-        public double? To { get; set; }
-        public double? By { get; set; }
-    }
 }
 
 namespace System.Windows.Ink
@@ -281,9 +243,4 @@ namespace System.Windows.Markup
         public string Name { get; private set; }
     }
 
-    public static class XamlReader
-    {
-        /// <summary>Builds the objects of a XAML text (no component: event attributes are not allowed).</summary>
-        public static object Load(string xaml) { return System.Windows.Xaml.XamlLoader.Load(xaml, null, null); }
-    }
 }

@@ -23,8 +23,6 @@ namespace System.Windows.Shapes
         public double RadiusY { get; set; }
     }
 
-    public sealed class Ellipse : Shape { }
-
     public sealed class Line : Shape
     {
         public double X1 { get; set; }

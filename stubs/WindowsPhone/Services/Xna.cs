@@ -29,8 +29,6 @@ namespace Microsoft.Xna.Framework.Audio
 
     public enum MicrophoneState { Started, Stopped }
 
-    public sealed class NoMicrophoneConnectedException : Exception { }
-
     public sealed class Microphone
     {
         static readonly Microphone microphone = new Microphone();

@@ -6,7 +6,6 @@ using System.Threading;
 
 namespace System.Windows.Threading
 {
-    public enum DispatcherPriority { Normal }
 
     public sealed class DispatcherOperation
     {

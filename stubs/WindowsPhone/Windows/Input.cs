@@ -19,11 +19,6 @@ namespace System.Windows.Input
     [Flags]
     public enum ModifierKeys { None = 0, Alt = 1, Control = 2, Shift = 4, Windows = 8, Apple = 8 }
 
-    public static class Keyboard
-    {
-        public static ModifierKeys Modifiers { get { return ModifierKeys.None; } }
-    }
-
     public class KeyEventArgs : RoutedEventArgs
     {
         public KeyEventArgs() { }
