@@ -163,7 +163,9 @@ namespace PhoneHost
                 Console.WriteLine(indent + "list " + name + ":");
                 for (int i = 0; i < list.Items.Count; i++)
                 {
-                    var lbi = list is ListBox ? ((ListBox)list).ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem : null;
+                    var container = list.ItemContainerGenerator.ContainerFromIndex(i);
+                    if (container == null) continue; // not presented by the list's template
+                    var lbi = container as ListBoxItem;
                     Console.WriteLine(indent + "  " + i + ". " + ItemText(list, i) + (lbi != null && lbi.IsSelected ? "  (selected)" : ""));
                 }
                 return;

@@ -297,6 +297,9 @@ namespace Tests.App
             Panel(2);
             Menu("about");
             Assert.IsType<dradaRex.pgAbout>(Ui.Page);
+            // wLayoutGrid's theme template shows its Title and TitleInfo (the manifest's description) above the content.
+            var shown = Ui.Invoke(() => Ui.Descendants(Ui.Page).OfType<TextBlock>().Select(t => t.Text).Take(2).ToList());
+            Assert.Equal(new[] { wAppResources.About, "Browse the folders and files of the phone, keep favorite folders and look at the installed apps." }, shown);
             Assert.StartsWith(wAppResources.Version + ": ", Text("txVersion"));
             Assert.StartsWith("Thanks", Text("txThanks"));
             Settle(() => Touch.Tap(Find<UIElement>("btSend")));

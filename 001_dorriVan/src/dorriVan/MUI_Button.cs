@@ -1,6 +1,5 @@
 /*
- * The framework's button: a plain Button whose theme style is looked up under MUI_Button, as
- * MUI_ComboBox and MUI_ListBox do for theirs.
+ * The framework's button: a plain Button that keeps the Button's theme style.
  */
 using System.Windows.Controls;
 
@@ -8,9 +7,5 @@ namespace dorriVan
 {
     public class MUI_Button : Button
     {
-        public MUI_Button()
-        {
-            base.DefaultStyleKey = typeof(MUI_Button);
-        }
     }
 }

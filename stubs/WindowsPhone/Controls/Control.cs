@@ -174,6 +174,9 @@ namespace System.Windows.Controls
         /// <summary>The type whose style in the assembly's Themes/generic.xaml gives the template.</summary>
         protected object DefaultStyleKey { get; set; }
 
+        /// <summary>DefaultStyleKey names a type of the project's: the control shows only what its template presents.</summary>
+        internal bool OwnStyleKey { get { var t = DefaultStyleKey as Type; return t != null && t.Assembly != typeof(Control).Assembly; } }
+
         #region Templates
         /// <summary>Builds the template (from Template, or from the theme style of DefaultStyleKey) and calls OnApplyTemplate.</summary>
         public bool ApplyTemplate()
@@ -332,7 +335,7 @@ namespace System.Windows.Controls
         internal void Present()
         {
             if (presenter != null) presenter.ShowFromOwner();
-            else host.Show(Content, ContentTemplate);
+            else if (!OwnStyleKey) host.Show(Content, ContentTemplate);
         }
 
         protected virtual void OnContentChanged(object oldContent, object newContent) { }

@@ -1,5 +1,6 @@
 // Stands in for the Windows Phone platform: item lists. An ItemsControl shows Items or ItemsSource
-// (following INotifyCollectionChanged) through one container per item; ListBox keeps a selection.
+// (following INotifyCollectionChanged) through one container per item, a templated one in its
+// template's ItemsPresenter; ListBox keeps a selection.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,6 +91,7 @@ namespace System.Windows.Controls
         readonly ItemCollection items = new ItemCollection();
         readonly ItemContainerGenerator generator;
         internal readonly List<UIElement> containers = new List<UIElement>();
+        ItemsPresenter presenter;
 
         public ItemsControl()
         {
@@ -137,7 +139,8 @@ namespace System.Windows.Controls
                 }
             containers.Clear();
             var kept = new HashSet<UIElement>();
-            foreach (var item in items)
+            bool presented = presenter != null || (templateRoot == null && !OwnStyleKey);
+            foreach (var item in presented ? items : Enumerable.Empty<object>())
             {
                 Queue<UIElement> q;
                 UIElement c;
@@ -176,6 +179,13 @@ namespace System.Windows.Controls
         }
 
         internal virtual void ContainersChanged() { }
+
+        /// <summary>The items get containers where the template places them (its ItemsPresenter).</summary>
+        internal override void TemplateBuilt()
+        {
+            presenter = TemplateParts<ItemsPresenter>().FirstOrDefault(p => p.TemplatedParent == this);
+            Regenerate(true);
+        }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
 
@@ -216,6 +226,15 @@ namespace System.Windows.Controls
         {
             var f = element as FrameworkElement;
             return f == null ? null : f.TemplatedParent as ItemsControl;
+        }
+    }
+
+    /// <summary>Shows the item containers of the ItemsControl whose template holds it.</summary>
+    public sealed class ItemsPresenter : FrameworkElement
+    {
+        internal override IEnumerable<UIElement> VisualChildren
+        {
+            get { var owner = TemplatedParent as ItemsControl; return owner == null ? Enumerable.Empty<UIElement>() : owner.containers.ToList(); }
         }
     }
 
