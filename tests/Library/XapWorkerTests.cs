@@ -54,13 +54,11 @@ namespace Tests.Library
                 Storage.I.CreateFile(file, Xap(app, "Demo"));
                 Assert.Equal(Localization.wAppResources.Finished, Run(entry, XapWorker.Install));
                 Assert.Equal("Demo", TitleOf(app));
+                Assert.True(Phone.Until(() => entry.Installed));
 
                 Storage.I.CreateFile(file, Xap(app, "Demo 2"));
                 Run(entry, XapWorker.Install);
                 Assert.Equal("Demo 2", TitleOf(app));
-                // After the update: InstallXap's own check, begun as the job starts, can end after a fresh
-                // install that the stand-in finishes at once, and would race the job's completion.
-                Assert.True(Phone.Until(() => entry.Installed));
 
                 Assert.True(XapWorker.Launch(app));
                 Assert.Contains(told, t => t.Contains("Demo 2") && t.Contains(app.ToString().ToUpperInvariant()));

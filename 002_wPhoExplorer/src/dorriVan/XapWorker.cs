@@ -121,12 +121,11 @@ namespace dorriVan
 
         public void InstallXap(XapEntry appEntry)
         {
+            bool fl = false;
             try
             {
 
                 global::ApplicationApi.Application ctx = GetAppContext(appEntry);
-
-                bool fl = false;
 
                 if (ctx.IsInstalled())
                     fl = ctx.Update();
@@ -155,7 +154,8 @@ namespace dorriVan
                     },
                     () =>
                     {
-                        appEntry.Installed = isInstalled;
+                        if (!fl) // an operation started sets Installed as it completes (InstallThread)
+                            appEntry.Installed = isInstalled;
                     });
             }
         }
