@@ -17,21 +17,12 @@ namespace System.Windows
     public class ResourceDictionary : DependencyObject, IDictionary<object, object>, IDictionary
     {
         readonly Dictionary<object, object> items = new Dictionary<object, object>();
-        readonly List<ResourceDictionary> merged = new List<ResourceDictionary>();
 
-        public IList<ResourceDictionary> MergedDictionaries { get { return merged; } }
-        public Uri Source { get; set; }
 
-        /// <summary>The value under key (here or in a merged dictionary), or null.</summary>
+        /// <summary>The value under key, or null.</summary>
         public object this[object key]
         {
-            get
-            {
-                object v;
-                if (key != null && items.TryGetValue(key, out v)) return v;
-                for (int i = merged.Count - 1; i >= 0; i--) { v = merged[i][key]; if (v != null) return v; }
-                return null;
-            }
+            get { object v; return key != null && items.TryGetValue(key, out v) ? v : null; }
             set { items[key] = value; }
         }
 
@@ -66,7 +57,6 @@ namespace System.Windows
     public sealed class Setter : SetterBase
     {
         public Setter() { }
-        public Setter(DependencyProperty property, object value) { Property = property; Value = value; }
         public DependencyProperty Property { get; set; }
         public object Value { get; set; }
         /// <summary>The property's name as the XAML gave it (resolved against the style's target).</summary>
@@ -86,9 +76,7 @@ namespace System.Windows
     {
         readonly SetterBaseCollection setters = new SetterBaseCollection();
         public Style() { }
-        public Style(Type targetType) { TargetType = targetType; }
         public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
         public SetterBaseCollection Setters { get { return setters; } }
     }
 
@@ -120,32 +108,21 @@ namespace System.Windows.Controls
         public Type TargetType { get; set; }
     }
 
-    public sealed class ItemsPanelTemplate : FrameworkTemplate { }
 
     public enum Orientation { Vertical, Horizontal }
     public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
-    public enum SelectionMode { Single, Multiple, Extended }
-    public enum ClickMode { Release, Press, Hover }
+    public enum SelectionMode { Single, Multiple }
 
-    public class ValidationErrorEventArgs : RoutedEventArgs { public bool Handled { get; set; } }
 
     public class Control : FrameworkElement
     {
         public static readonly DependencyProperty TemplateProperty = DependencyProperty.Register("Template", typeof(ControlTemplate), typeof(Control), new PropertyMetadata(null, (d, e) => ((Control)d).TemplateChanged()));
-        public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.Register("IsEnabled", typeof(bool), typeof(Control), new PropertyMetadata(true, (d, e) => { var c = (Control)d; var h = c.IsEnabledChanged; if (h != null) h(c, e); }));
+        public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.Register("IsEnabled", typeof(bool), typeof(Control), new PropertyMetadata(true));
         public static readonly DependencyProperty ForegroundProperty = DependencyProperty.Register("Foreground", typeof(Brush), typeof(Control), null);
-        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Control), null);
-        public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Control), null);
-        public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(Control), null);
         public static readonly DependencyProperty FontSizeProperty = DependencyProperty.Register("FontSize", typeof(double), typeof(Control), new PropertyMetadata(20.0));
         public static readonly DependencyProperty FontFamilyProperty = DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(Control), null);
-        public static readonly DependencyProperty FontWeightProperty = DependencyProperty.Register("FontWeight", typeof(FontWeight), typeof(Control), null);
-        public static readonly DependencyProperty FontStyleProperty = DependencyProperty.Register("FontStyle", typeof(FontStyle), typeof(Control), null);
-        public static readonly DependencyProperty PaddingProperty = DependencyProperty.Register("Padding", typeof(Thickness), typeof(Control), null);
         public static readonly DependencyProperty HorizontalContentAlignmentProperty = DependencyProperty.Register("HorizontalContentAlignment", typeof(HorizontalAlignment), typeof(Control), null);
-        public static readonly DependencyProperty VerticalContentAlignmentProperty = DependencyProperty.Register("VerticalContentAlignment", typeof(VerticalAlignment), typeof(Control), null);
         public static readonly DependencyProperty IsTabStopProperty = DependencyProperty.Register("IsTabStop", typeof(bool), typeof(Control), new PropertyMetadata(true));
-        public static readonly DependencyProperty TabIndexProperty = DependencyProperty.Register("TabIndex", typeof(int), typeof(Control), new PropertyMetadata(int.MaxValue));
 
         bool templateApplied;
         bool themeApplied;
@@ -156,20 +133,11 @@ namespace System.Windows.Controls
         public ControlTemplate Template { get { return (ControlTemplate)GetValue(TemplateProperty); } set { SetValue(TemplateProperty, value); } }
         public bool IsEnabled { get { return (bool)GetValue(IsEnabledProperty); } set { SetValue(IsEnabledProperty, value); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
-        public Brush Background { get { return (Brush)GetValue(BackgroundProperty); } set { SetValue(BackgroundProperty, value); } }
-        public Brush BorderBrush { get { return (Brush)GetValue(BorderBrushProperty); } set { SetValue(BorderBrushProperty, value); } }
-        public Thickness BorderThickness { get { return (Thickness)GetValue(BorderThicknessProperty); } set { SetValue(BorderThicknessProperty, value); } }
         public double FontSize { get { return (double)GetValue(FontSizeProperty); } set { SetValue(FontSizeProperty, value); } }
         public FontFamily FontFamily { get { return (FontFamily)GetValue(FontFamilyProperty); } set { SetValue(FontFamilyProperty, value); } }
-        public FontWeight FontWeight { get { return (FontWeight)GetValue(FontWeightProperty); } set { SetValue(FontWeightProperty, value); } }
-        public FontStyle FontStyle { get { return (FontStyle)GetValue(FontStyleProperty); } set { SetValue(FontStyleProperty, value); } }
-        public Thickness Padding { get { return (Thickness)GetValue(PaddingProperty); } set { SetValue(PaddingProperty, value); } }
         public HorizontalAlignment HorizontalContentAlignment { get { return (HorizontalAlignment)GetValue(HorizontalContentAlignmentProperty); } set { SetValue(HorizontalContentAlignmentProperty, value); } }
-        public VerticalAlignment VerticalContentAlignment { get { return (VerticalAlignment)GetValue(VerticalContentAlignmentProperty); } set { SetValue(VerticalContentAlignmentProperty, value); } }
         public bool IsTabStop { get { return (bool)GetValue(IsTabStopProperty); } set { SetValue(IsTabStopProperty, value); } }
-        public int TabIndex { get { return (int)GetValue(TabIndexProperty); } set { SetValue(TabIndexProperty, value); } }
 
-        public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
         /// <summary>The type whose style in the assembly's Themes/generic.xaml gives the template.</summary>
         protected object DefaultStyleKey { get; set; }
@@ -250,28 +218,14 @@ namespace System.Windows.Controls
         internal override void ClassKeyDown(KeyEventArgs e) { OnKeyDown(e); }
         internal override void ClassKeyUp(KeyEventArgs e) { OnKeyUp(e); }
         internal override void ClassGotFocus(RoutedEventArgs e) { if (e.OriginalSource == this) OnGotFocus(e); }
-        internal override void ClassLostFocus(RoutedEventArgs e) { if (e.OriginalSource == this) OnLostFocus(e); }
         internal override void ClassMouseLeftButtonDown(MouseButtonEventArgs e) { OnMouseLeftButtonDown(e); }
         internal override void ClassMouseLeftButtonUp(MouseButtonEventArgs e) { OnMouseLeftButtonUp(e); }
-        internal override void ClassManipulationStarted(ManipulationStartedEventArgs e) { OnManipulationStarted(e); }
-        internal override void ClassManipulationDelta(ManipulationDeltaEventArgs e) { OnManipulationDelta(e); }
-        internal override void ClassManipulationCompleted(ManipulationCompletedEventArgs e) { OnManipulationCompleted(e); }
-        internal override void ClassTap(GestureEventArgs e) { OnTap(e); }
-        internal override void ClassDoubleTap(GestureEventArgs e) { OnDoubleTap(e); }
-        internal override void ClassHold(GestureEventArgs e) { OnHold(e); }
 
         protected virtual void OnKeyDown(KeyEventArgs e) { }
         protected virtual void OnKeyUp(KeyEventArgs e) { }
         protected virtual void OnGotFocus(RoutedEventArgs e) { }
-        protected virtual void OnLostFocus(RoutedEventArgs e) { }
         protected virtual void OnMouseLeftButtonDown(MouseButtonEventArgs e) { }
         protected virtual void OnMouseLeftButtonUp(MouseButtonEventArgs e) { }
-        protected virtual void OnManipulationStarted(ManipulationStartedEventArgs e) { }
-        protected virtual void OnManipulationDelta(ManipulationDeltaEventArgs e) { }
-        protected virtual void OnManipulationCompleted(ManipulationCompletedEventArgs e) { }
-        protected virtual void OnTap(GestureEventArgs e) { }
-        protected virtual void OnDoubleTap(GestureEventArgs e) { }
-        protected virtual void OnHold(GestureEventArgs e) { }
         #endregion
     }
 
@@ -285,7 +239,6 @@ namespace System.Windows.Controls
 
         public ContentHost(UIElement owner) { this.owner = owner; }
 
-        public UIElement Shown { get { return shown; } }
 
         public void Show(object content, DataTemplate template)
         {
@@ -459,18 +412,12 @@ namespace System.Windows.Controls
     {
         public RowDefinition() { Height = new GridLength(1, GridUnitType.Star); }
         public GridLength Height { get; set; }
-        public double MinHeight { get; set; }
-        public double MaxHeight { get; set; }
-        public double ActualHeight { get { return Height.IsAbsolute ? Height.Value : 0; } }
     }
 
     public sealed class ColumnDefinition : DependencyObject
     {
         public ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star); }
         public GridLength Width { get; set; }
-        public double MinWidth { get; set; }
-        public double MaxWidth { get; set; }
-        public double ActualWidth { get { return Width.IsAbsolute ? Width.Value : 0; } }
     }
 
     public sealed class RowDefinitionCollection : Collection<RowDefinition> { }
@@ -488,16 +435,7 @@ namespace System.Windows.Controls
 
         public RowDefinitionCollection RowDefinitions { get { return rows; } }
         public ColumnDefinitionCollection ColumnDefinitions { get { return columns; } }
-        public bool ShowGridLines { get; set; }
 
-        public static int GetRow(FrameworkElement element) { return (int)element.GetValue(RowProperty); }
-        public static void SetRow(FrameworkElement element, int value) { element.SetValue(RowProperty, value); }
-        public static int GetColumn(FrameworkElement element) { return (int)element.GetValue(ColumnProperty); }
-        public static void SetColumn(FrameworkElement element, int value) { element.SetValue(ColumnProperty, value); }
-        public static int GetRowSpan(FrameworkElement element) { return (int)element.GetValue(RowSpanProperty); }
-        public static void SetRowSpan(FrameworkElement element, int value) { element.SetValue(RowSpanProperty, value); }
-        public static int GetColumnSpan(FrameworkElement element) { return (int)element.GetValue(ColumnSpanProperty); }
-        public static void SetColumnSpan(FrameworkElement element, int value) { element.SetValue(ColumnSpanProperty, value); }
     }
 
     public class StackPanel : Panel
@@ -506,18 +444,6 @@ namespace System.Windows.Controls
         public Orientation Orientation { get { return (Orientation)GetValue(OrientationProperty); } set { SetValue(OrientationProperty, value); } }
     }
 
-    public class Canvas : Panel
-    {
-        public static readonly DependencyProperty LeftProperty = DependencyProperty.RegisterAttached("Left", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty TopProperty = DependencyProperty.RegisterAttached("Top", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty ZIndexProperty = DependencyProperty.RegisterAttached("ZIndex", typeof(int), typeof(Canvas), new PropertyMetadata(0));
-        public static double GetLeft(UIElement element) { return (double)element.GetValue(LeftProperty); }
-        public static void SetLeft(UIElement element, double length) { element.SetValue(LeftProperty, length); }
-        public static double GetTop(UIElement element) { return (double)element.GetValue(TopProperty); }
-        public static void SetTop(UIElement element, double length) { element.SetValue(TopProperty, length); }
-        public static int GetZIndex(UIElement element) { return (int)element.GetValue(ZIndexProperty); }
-        public static void SetZIndex(UIElement element, int value) { element.SetValue(ZIndexProperty, value); }
-    }
 
     #endregion
 
@@ -529,15 +455,8 @@ namespace System.Windows.Controls
             SetVisualParent(e.OldValue as UIElement, null);
             SetVisualParent(e.NewValue as UIElement, (Border)d);
         }));
-        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Border), null);
-        public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Register("BorderBrush", typeof(Brush), typeof(Border), null);
 
         public UIElement Child { get { return (UIElement)GetValue(ChildProperty); } set { SetValue(ChildProperty, value); } }
-        public Brush Background { get { return (Brush)GetValue(BackgroundProperty); } set { SetValue(BackgroundProperty, value); } }
-        public Brush BorderBrush { get { return (Brush)GetValue(BorderBrushProperty); } set { SetValue(BorderBrushProperty, value); } }
-        public Thickness BorderThickness { get; set; }
-        public CornerRadius CornerRadius { get; set; }
-        public Thickness Padding { get; set; }
 
         internal override IEnumerable<UIElement> VisualChildren
         {
@@ -549,17 +468,5 @@ namespace System.Windows.Controls
     {
         public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; }
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
-        public double HorizontalOffset { get; private set; }
-        public double VerticalOffset { get; private set; }
-        public double ScrollableHeight { get { return 0; } }
-        public double ScrollableWidth { get { return 0; } }
-        public double ViewportHeight { get { return ActualHeight; } }
-        public double ViewportWidth { get { return ActualWidth; } }
-        public double ExtentHeight { get { return ActualHeight; } }
-        public double ExtentWidth { get { return ActualWidth; } }
-        public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
-        public void ScrollToHorizontalOffset(double offset) { HorizontalOffset = offset; }
-        public static void SetHorizontalScrollBarVisibility(DependencyObject element, ScrollBarVisibility v) { }
-        public static void SetVerticalScrollBarVisibility(DependencyObject element, ScrollBarVisibility v) { }
     }
 }

@@ -71,13 +71,7 @@ namespace System.Windows.Controls
             return index >= 0 && index < owner.containers.Count ? owner.containers[index] : null;
         }
 
-        public object ItemFromContainer(DependencyObject container)
-        {
-            int i = owner.containers.IndexOf(container as UIElement);
-            return i < 0 ? DependencyProperty.UnsetValue : owner.Items[i];
-        }
 
-        public int IndexFromContainer(DependencyObject container) { return owner.containers.IndexOf(container as UIElement); }
     }
 
     [ContentProperty("Items")]
@@ -85,8 +79,6 @@ namespace System.Windows.Controls
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl), new PropertyMetadata(null, (d, e) => ((ItemsControl)d).SourceChanged(e.OldValue as IEnumerable, e.NewValue as IEnumerable)));
         public static readonly DependencyProperty ItemTemplateProperty = DependencyProperty.Register("ItemTemplate", typeof(DataTemplate), typeof(ItemsControl), new PropertyMetadata(null, (d, e) => ((ItemsControl)d).Regenerate(true)));
-        public static readonly DependencyProperty DisplayMemberPathProperty = DependencyProperty.Register("DisplayMemberPath", typeof(string), typeof(ItemsControl), null);
-        public static readonly DependencyProperty ItemsPanelProperty = DependencyProperty.Register("ItemsPanel", typeof(ItemsPanelTemplate), typeof(ItemsControl), null);
 
         readonly ItemCollection items = new ItemCollection();
         readonly ItemContainerGenerator generator;
@@ -96,14 +88,12 @@ namespace System.Windows.Controls
         public ItemsControl()
         {
             generator = new ItemContainerGenerator(this);
-            items.CollectionChanged += (s, e) => { Regenerate(false); OnItemsChanged(e); };
+            items.CollectionChanged += (s, e) => Regenerate(false);
         }
 
         public ItemCollection Items { get { return items; } }
         public IEnumerable ItemsSource { get { return (IEnumerable)GetValue(ItemsSourceProperty); } set { SetValue(ItemsSourceProperty, value); } }
         public DataTemplate ItemTemplate { get { return (DataTemplate)GetValue(ItemTemplateProperty); } set { SetValue(ItemTemplateProperty, value); } }
-        public string DisplayMemberPath { get { return (string)GetValue(DisplayMemberPathProperty); } set { SetValue(DisplayMemberPathProperty, value); } }
-        public ItemsPanelTemplate ItemsPanel { get { return (ItemsPanelTemplate)GetValue(ItemsPanelProperty); } set { SetValue(ItemsPanelProperty, value); } }
         public ItemContainerGenerator ItemContainerGenerator { get { return generator; } }
 
         void SourceChanged(IEnumerable oldSource, IEnumerable newSource)
@@ -161,11 +151,7 @@ namespace System.Windows.Controls
             }
             foreach (var c in oldList)
                 if (!kept.Contains(c))
-                {
-                    var item = c.ReadLocalValue(ItemForContainerProperty);
-                    if (c != item) ClearContainerForItemOverride(c, item);
                     SetVisualParent(c, null);
-                }
             ContainersChanged();
         }
 
@@ -187,7 +173,6 @@ namespace System.Windows.Controls
             Regenerate(true);
         }
 
-        protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
 
         protected virtual bool IsItemItsOwnContainerOverride(object item) { return item is UIElement; }
 
@@ -199,34 +184,17 @@ namespace System.Windows.Controls
             var cp = element as ContentPresenter;
             var fe = element as FrameworkElement;
             if (fe != null && !(item is UIElement)) fe.DataContext = item;
-            object shown = item;
-            if (ItemTemplate == null && !string.IsNullOrEmpty(DisplayMemberPath) && item != null)
-            {
-                var p = item.GetType().GetProperty(DisplayMemberPath);
-                if (p != null) shown = p.GetValue(item, null);
-            }
-            if (cc != null) { cc.ContentTemplate = ItemTemplate; cc.Content = shown; }
-            else if (cp != null) { cp.ContentTemplate = ItemTemplate; cp.Content = shown; }
+            if (cc != null) { cc.ContentTemplate = ItemTemplate; cc.Content = item; }
+            else if (cp != null) { cp.ContentTemplate = ItemTemplate; cp.Content = item; }
         }
 
-        protected virtual void ClearContainerForItemOverride(DependencyObject element, object item) { }
 
         internal override IEnumerable<UIElement> VisualChildren
         {
             get { return templateRoot != null ? base.VisualChildren : containers.ToList(); }
         }
 
-        public static ItemsControl ItemsControlFromItemContainer(DependencyObject container)
-        {
-            var u = container as UIElement;
-            return u == null ? null : u.VisualParent as ItemsControl;
-        }
 
-        public static ItemsControl GetItemsOwner(DependencyObject element)
-        {
-            var f = element as FrameworkElement;
-            return f == null ? null : f.TemplatedParent as ItemsControl;
-        }
     }
 
     /// <summary>Shows the item containers of the ItemsControl whose template holds it.</summary>
@@ -276,50 +244,23 @@ namespace System.Windows.Controls
         }
     }
 
-    public class ComboBoxItem : ListBoxItem { }
 
     public class ListBox : Selector
     {
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register("SelectionMode", typeof(SelectionMode), typeof(ListBox), null);
-        public static readonly DependencyProperty ItemContainerStyleProperty = DependencyProperty.Register("ItemContainerStyle", typeof(Style), typeof(ListBox), null);
 
         public SelectionMode SelectionMode { get { return (SelectionMode)GetValue(SelectionModeProperty); } set { SetValue(SelectionModeProperty, value); } }
-        public Style ItemContainerStyle { get { return (Style)GetValue(ItemContainerStyleProperty); } set { SetValue(ItemContainerStyleProperty, value); } }
 
         public IList SelectedItems { get { return selectedItems; } }
 
         internal override bool Multi { get { return SelectionMode != SelectionMode.Single; } }
 
-        public void ScrollIntoView(object item) { }
-        public void SelectAll() { ChangeSelection(Items.Where(i => !selected.Contains(i)).ToList(), new List<object>()); }
 
         protected override bool IsItemItsOwnContainerOverride(object item) { return item is ListBoxItem; }
         protected override DependencyObject GetContainerForItemOverride() { return new ListBoxItem(); }
-
-        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
-        {
-            base.PrepareContainerForItemOverride(element, item);
-            var s = ItemContainerStyle;
-            if (s != null && element is FrameworkElement && ((FrameworkElement)element).Style == null) ((FrameworkElement)element).Style = s;
-        }
     }
 
-    public class ComboBox : Selector
-    {
-        public static readonly DependencyProperty IsDropDownOpenProperty = DependencyProperty.Register("IsDropDownOpen", typeof(bool), typeof(ComboBox), new PropertyMetadata(false, (d, e) =>
-        {
-            var c = (ComboBox)d;
-            var h = (bool)e.NewValue ? c.DropDownOpened : c.DropDownClosed;
-            if (h != null) h(c, EventArgs.Empty);
-        }));
-        public bool IsDropDownOpen { get { return (bool)GetValue(IsDropDownOpenProperty); } set { SetValue(IsDropDownOpenProperty, value); } }
-        public double MaxDropDownHeight { get; set; }
-        public event EventHandler DropDownOpened;
-        public event EventHandler DropDownClosed;
-        protected override bool IsItemItsOwnContainerOverride(object item) { return item is ComboBoxItem; }
-        protected override DependencyObject GetContainerForItemOverride() { return new ComboBoxItem(); }
-        internal override void ContainerClicked(ListBoxItem c) { base.ContainerClicked(c); IsDropDownOpen = false; }
-    }
+    public class ComboBox : Selector { }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -333,10 +274,8 @@ namespace System.Windows.Controls.Primitives
         public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register("SelectedIndex", typeof(int), typeof(Selector), new PropertyMetadata(-1, (d, e) => ((Selector)d).SelectedIndexSet((int)e.NewValue)));
 
         internal readonly List<object> selected = new List<object>();
-        internal readonly SelectedItemsList selectedItems;
+        internal readonly List<object> selectedItems = new List<object>();
         bool syncing;
-
-        protected Selector() { selectedItems = new SelectedItemsList(this); }
 
         public object SelectedItem { get { return GetValue(SelectedItemProperty); } set { SetValue(SelectedItemProperty, value); } }
         public int SelectedIndex { get { return (int)GetValue(SelectedIndexProperty); } set { SetValue(SelectedIndexProperty, value); } }
@@ -372,7 +311,7 @@ namespace System.Windows.Controls.Primitives
                 ChangeSelection(new List<object>(), new List<object> { item });
         }
 
-        internal virtual void ContainerClicked(ListBoxItem c)
+        internal void ContainerClicked(ListBoxItem c)
         {
             int i = containers.IndexOf(c);
             if (i < 0) return;
@@ -408,7 +347,8 @@ namespace System.Windows.Controls.Primitives
                 var first = selected.Count > 0 ? selected[0] : null;
                 SetValueCore(SelectedItemProperty, first, false);
                 SetValueCore(SelectedIndexProperty, first == null ? -1 : Items.IndexOf(first), false);
-                selectedItems.Reload(selected);
+                selectedItems.Clear();
+                selectedItems.AddRange(selected);
                 for (int i = 0; i < containers.Count && i < Items.Count; i++)
                 {
                     var c = containers[i] as ListBoxItem;
@@ -426,40 +366,6 @@ namespace System.Windows.Controls.Primitives
             var gone = selected.Where(o => !Items.Contains(o)).ToList();
             if (gone.Count > 0) ChangeSelection(new List<object>(), gone);
             else if (!syncing) Sync();
-        }
-
-        /// <summary>SelectedItems: changing it changes the selection.</summary>
-        internal sealed class SelectedItemsList : ObservableCollection<object>
-        {
-            readonly Selector owner;
-            bool reloading;
-            public SelectedItemsList(Selector owner) { this.owner = owner; }
-
-            internal void Reload(IEnumerable<object> items)
-            {
-                if (this.SequenceEqual(items)) return;
-                reloading = true;
-                try { ClearItems(); foreach (var o in items) base.InsertItem(Count, o); }
-                finally { reloading = false; }
-            }
-
-            protected override void InsertItem(int index, object item)
-            {
-                if (reloading) { base.InsertItem(index, item); return; }
-                owner.ChangeSelection(new List<object> { item }, owner.Multi ? new List<object>() : owner.selected.ToList());
-            }
-
-            protected override void RemoveItem(int index)
-            {
-                if (reloading) { base.RemoveItem(index); return; }
-                owner.ChangeSelection(new List<object>(), new List<object> { this[index] });
-            }
-
-            protected override void ClearItems()
-            {
-                if (reloading) { base.ClearItems(); return; }
-                owner.ChangeSelection(new List<object>(), owner.selected.ToList());
-            }
         }
     }
 }

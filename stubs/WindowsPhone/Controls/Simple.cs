@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -20,20 +19,13 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty TextWrappingProperty = DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBlock), new PropertyMetadata(TextWrapping.NoWrap));
         public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TextBlock), new PropertyMetadata(TextAlignment.Left));
 
-        readonly List<Inline> inlines = new List<Inline>();
 
         public string Text { get { return (string)GetValue(TextProperty) ?? ""; } set { SetValue(TextProperty, value ?? ""); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public double FontSize { get { return (double)GetValue(FontSizeProperty); } set { SetValue(FontSizeProperty, value); } }
         public TextWrapping TextWrapping { get { return (TextWrapping)GetValue(TextWrappingProperty); } set { SetValue(TextWrappingProperty, value); } }
         public TextAlignment TextAlignment { get { return (TextAlignment)GetValue(TextAlignmentProperty); } set { SetValue(TextAlignmentProperty, value); } }
-        public TextTrimming TextTrimming { get; set; }
-        public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
-        public FontStyle FontStyle { get; set; }
-        public Thickness Padding { get; set; }
-        public double LineHeight { get; set; }
-        public IList<Inline> Inlines { get { return inlines; } }
         public override string ToString() { return Text; }
 
         /// <summary>No text is laid out: a width of about half the font size per character, a line's height per line.</summary>
@@ -53,28 +45,14 @@ namespace System.Windows.Controls
     public class TextBox : Control
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBox), new PropertyMetadata("", (d, e) => ((TextBox)d).TextChangedCore()));
-        public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(TextBox), null);
-        public static readonly DependencyProperty MaxLengthProperty = DependencyProperty.Register("MaxLength", typeof(int), typeof(TextBox), null);
-        public static readonly DependencyProperty AcceptsReturnProperty = DependencyProperty.Register("AcceptsReturn", typeof(bool), typeof(TextBox), null);
-        public static readonly DependencyProperty TextWrappingProperty = DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(TextBox), new PropertyMetadata(TextWrapping.NoWrap));
-        public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register("TextAlignment", typeof(TextAlignment), typeof(TextBox), new PropertyMetadata(TextAlignment.Left));
         public static readonly DependencyProperty InputScopeProperty = DependencyProperty.Register("InputScope", typeof(InputScope), typeof(TextBox), null);
 
         int selectionStart, selectionLength;
 
         public string Text { get { return (string)GetValue(TextProperty) ?? ""; } set { SetValue(TextProperty, value ?? ""); } }
-        public bool IsReadOnly { get { return (bool)GetValue(IsReadOnlyProperty); } set { SetValue(IsReadOnlyProperty, value); } }
-        public int MaxLength { get { return (int)GetValue(MaxLengthProperty); } set { SetValue(MaxLengthProperty, value); } }
-        public bool AcceptsReturn { get { return (bool)GetValue(AcceptsReturnProperty); } set { SetValue(AcceptsReturnProperty, value); } }
-        public TextWrapping TextWrapping { get { return (TextWrapping)GetValue(TextWrappingProperty); } set { SetValue(TextWrappingProperty, value); } }
-        public TextAlignment TextAlignment { get { return (TextAlignment)GetValue(TextAlignmentProperty); } set { SetValue(TextAlignmentProperty, value); } }
         public InputScope InputScope { get { return (InputScope)GetValue(InputScopeProperty); } set { SetValue(InputScopeProperty, value); } }
-        public Brush SelectionBackground { get; set; }
-        public Brush SelectionForeground { get; set; }
-        public Brush CaretBrush { get; set; }
 
         public event TextChangedEventHandler TextChanged;
-        public event RoutedEventHandler SelectionChanged;
 
         public int SelectionStart
         {
@@ -88,18 +66,12 @@ namespace System.Windows.Controls
             set { if (value < 0) throw new ArgumentOutOfRangeException("value"); selectionLength = Math.Min(value, Text.Length - SelectionStart); }
         }
 
-        public string SelectedText
-        {
-            get { return Text.Substring(SelectionStart, SelectionLength); }
-            set { int s = SelectionStart; Text = Text.Substring(0, s) + (value ?? "") + Text.Substring(s + SelectionLength); selectionStart = s; selectionLength = (value ?? "").Length; }
-        }
 
         public void Select(int start, int length)
         {
             if (start < 0 || length < 0) throw new ArgumentOutOfRangeException();
             selectionStart = Math.Min(start, Text.Length);
             selectionLength = Math.Min(length, Text.Length - selectionStart);
-            var h = SelectionChanged; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
         }
 
         public void SelectAll() { Select(0, Text.Length); }
@@ -115,7 +87,7 @@ namespace System.Windows.Controls
         internal void TypeKey(KeyEventArgs e)
         {
             RaiseKeyDown(e);
-            if (!e.Handled && !IsReadOnly && IsEnabled)
+            if (!e.Handled && IsEnabled)
             {
                 string t = Text;
                 int s = SelectionStart, l = SelectionLength;
@@ -126,65 +98,28 @@ namespace System.Windows.Controls
                     selectionStart = s; selectionLength = 0;
                     Text = t;
                 }
-                else if (e.Char.HasValue && (e.Key != Key.Enter || AcceptsReturn))
+                else if (e.Char.HasValue && e.Key != Key.Enter)
                 {
-                    if (MaxLength <= 0 || t.Length - l < MaxLength)
-                    {
-                        t = t.Substring(0, s) + e.Char.Value + t.Substring(s + l);
-                        selectionStart = s + 1; selectionLength = 0;
-                        Text = t;
-                    }
+                    t = t.Substring(0, s) + e.Char.Value + t.Substring(s + l);
+                    selectionStart = s + 1; selectionLength = 0;
+                    Text = t;
                 }
             }
-            var up = new KeyEventArgs(e.Key, e.PlatformKeyCode) { Char = e.Char };
+            var up = new KeyEventArgs(e.Key) { Char = e.Char };
             RaiseKeyUp(up);
         }
     }
 
-    public sealed class PasswordBox : Control
-    {
-        public static readonly DependencyProperty PasswordProperty = DependencyProperty.Register("Password", typeof(string), typeof(PasswordBox), new PropertyMetadata("", (d, e) => { var p = (PasswordBox)d; var h = p.PasswordChanged; if (h != null) h(p, new RoutedEventArgs { OriginalSource = p }); }));
-        public string Password { get { return (string)GetValue(PasswordProperty) ?? ""; } set { SetValue(PasswordProperty, value ?? ""); } }
-        public char PasswordChar { get; set; }
-        public int MaxLength { get; set; }
-        public event RoutedEventHandler PasswordChanged;
-
-        internal void TypeKey(KeyEventArgs e)
-        {
-            RaiseKeyDown(e);
-            if (!e.Handled && IsEnabled)
-            {
-                if (e.Key == Key.Back) { if (Password.Length > 0) Password = Password.Substring(0, Password.Length - 1); }
-                else if (e.Char.HasValue && e.Key != Key.Enter) Password += e.Char.Value;
-            }
-            RaiseKeyUp(new KeyEventArgs(e.Key, e.PlatformKeyCode) { Char = e.Char });
-        }
-    }
 
     public class Button : ButtonBase { }
 
     public class CheckBox : ToggleButton { }
 
-    public class RadioButton : ToggleButton
-    {
-        public string GroupName { get; set; }
-
-        protected internal override void OnToggle()
-        {
-            if (IsChecked == true) return;
-            IsChecked = true;
-            var parent = VisualParent;
-            if (parent == null) return;
-            foreach (var r in parent.VisualChildren.OfType<RadioButton>())
-                if (r != this && r.GroupName == GroupName) r.IsChecked = false;
-        }
-    }
 
     public class Image : FrameworkElement
     {
         public static readonly DependencyProperty SourceProperty = DependencyProperty.Register("Source", typeof(ImageSource), typeof(Image), new PropertyMetadata(null, (d, e) => ((Image)d).SourceChanged(e.NewValue as ImageSource)));
         public ImageSource Source { get { return (ImageSource)GetValue(SourceProperty); } set { SetValue(SourceProperty, value); } }
-        public Stretch Stretch { get; set; }
         public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
         public event EventHandler<RoutedEventArgs> ImageOpened;
 
@@ -225,21 +160,13 @@ namespace System.Windows.Controls
     public class Slider : RangeBase
     {
         public Slider() { Maximum = 10; }
-        public Orientation Orientation { get; set; }
-        public bool IsDirectionReversed { get; set; }
     }
 
-    public class ProgressBar : RangeBase
-    {
-        public static readonly DependencyProperty IsIndeterminateProperty = DependencyProperty.Register("IsIndeterminate", typeof(bool), typeof(ProgressBar), null);
-        public ProgressBar() { Maximum = 100; }
-        public bool IsIndeterminate { get { return (bool)GetValue(IsIndeterminateProperty); } set { SetValue(IsIndeterminateProperty, value); } }
-    }
 
-    public enum MediaElementState { Closed, Opening, Buffering, Playing, Paused, Stopped, Individualizing, AcquiringLicense }
+    public enum MediaElementState { Closed, Opening, Playing, Stopped }
 
     /// <summary>The phone's media player. Nothing is heard: opening a source reads its length when the
-    /// host knows it (WindowsPhone.Host.Ui.MediaLength), Play runs the position on the UI thread's clock.</summary>
+    /// host knows it (WindowsPhone.Host.Ui.MediaLengthOf), Play runs the position on the UI thread's clock.</summary>
     public class MediaElement : FrameworkElement
     {
         public static readonly DependencyProperty SourceProperty = DependencyProperty.Register("Source", typeof(Uri), typeof(MediaElement), new PropertyMetadata(null, (d, e) => ((MediaElement)d).Open()));
@@ -255,13 +182,6 @@ namespace System.Windows.Controls
         public Uri Source { get { return (Uri)GetValue(SourceProperty); } set { SetValue(SourceProperty, value); } }
         public double Volume { get { return (double)GetValue(VolumeProperty); } set { SetValue(VolumeProperty, value); } }
         public bool AutoPlay { get; set; }
-        public bool IsMuted { get; set; }
-        public double Balance { get; set; }
-        public Stretch Stretch { get; set; }
-        public double BufferingProgress { get { return 1; } }
-        public double DownloadProgress { get { return 1; } }
-        public bool CanPause { get { return true; } }
-        public bool CanSeek { get { return true; } }
         public MediaElementState CurrentState { get; private set; }
         public Duration NaturalDuration { get; private set; }
 
@@ -279,41 +199,30 @@ namespace System.Windows.Controls
 
         public event RoutedEventHandler MediaOpened;
         public event RoutedEventHandler MediaEnded;
-        public event EventHandler<ExceptionRoutedEventArgs> MediaFailed;
-        public event RoutedEventHandler CurrentStateChanged;
 
         public void SetSource(System.IO.Stream stream) { this.stream = stream; Open(); }
 
         void Open()
         {
-            Stop(false);
+            Stop();
             var src = Source;
             var st = stream;
-            if (src == null && st == null) { SetState(MediaElementState.Closed); return; }
-            SetState(MediaElementState.Opening);
+            if (src == null && st == null) { CurrentState = MediaElementState.Closed; return; }
+            CurrentState = MediaElementState.Opening;
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                TimeSpan? len = WindowsPhone.Host.Ui.MediaLengthOf(src, st);
-                if (len == null && src != null && st == null) { var f = MediaFailed; SetState(MediaElementState.Closed); if (f != null) f(this, new ExceptionRoutedEventArgs(new System.IO.FileNotFoundException("Media not found", src.OriginalString)) { OriginalSource = this }); return; }
-                NaturalDuration = new Duration(len ?? TimeSpan.Zero);
-                SetState(MediaElementState.Stopped);
+                NaturalDuration = new Duration(WindowsPhone.Host.Ui.MediaLengthOf(src, st));
+                CurrentState = MediaElementState.Stopped;
                 var h = MediaOpened; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
                 if (AutoPlay) Play();
             }));
-        }
-
-        void SetState(MediaElementState s)
-        {
-            if (CurrentState == s) return;
-            CurrentState = s;
-            var h = CurrentStateChanged; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
         }
 
         public void Play()
         {
             if (CurrentState == MediaElementState.Playing || CurrentState == MediaElementState.Closed || CurrentState == MediaElementState.Opening) return;
             playStart = DateTime.UtcNow;
-            SetState(MediaElementState.Playing);
+            CurrentState = MediaElementState.Playing;
             ScheduleEnd();
         }
 
@@ -328,27 +237,16 @@ namespace System.Windows.Controls
                 endTimer.Stop();
                 if (CurrentState != MediaElementState.Playing) return;
                 posAtStart = NaturalDuration.TimeSpan;
-                SetState(MediaElementState.Stopped);
+                CurrentState = MediaElementState.Stopped;
                 var h = MediaEnded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
             };
             endTimer.Start();
         }
 
-        public void Pause()
-        {
-            if (CurrentState != MediaElementState.Playing) return;
-            posAtStart = Position;
-            if (endTimer != null) endTimer.Stop();
-            SetState(MediaElementState.Paused);
-        }
-
-        public void Stop() { Stop(true); }
-
-        void Stop(bool state)
+        void Stop()
         {
             if (endTimer != null) endTimer.Stop();
             posAtStart = TimeSpan.Zero;
-            if (state && CurrentState != MediaElementState.Closed && CurrentState != MediaElementState.Opening) SetState(MediaElementState.Stopped);
         }
     }
 
@@ -360,24 +258,16 @@ namespace System.Windows.Controls.Primitives
 
     public abstract class ButtonBase : ContentControl
     {
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(ButtonBase), null);
-        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register("CommandParameter", typeof(object), typeof(ButtonBase), null);
 
-        public ClickMode ClickMode { get; set; }
         public bool IsPressed { get; private set; }
-        public ICommand Command { get { return (ICommand)GetValue(CommandProperty); } set { SetValue(CommandProperty, value); } }
-        public object CommandParameter { get { return GetValue(CommandParameterProperty); } set { SetValue(CommandParameterProperty, value); } }
 
         public event RoutedEventHandler Click;
 
         protected virtual void OnClick()
         {
             var h = Click; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
-            var c = Command; if (c != null && c.CanExecute(CommandParameter)) c.Execute(CommandParameter);
         }
 
-        /// <summary>A press and release on the button (what a tap does to it).</summary>
-        internal void PerformClick() { if (IsEnabled) OnClick(); }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
@@ -385,7 +275,6 @@ namespace System.Windows.Controls.Primitives
             if (!IsEnabled) return;
             IsPressed = true;
             e.Handled = true;
-            if (ClickMode == ClickMode.Press) OnClick();
         }
 
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
@@ -395,37 +284,21 @@ namespace System.Windows.Controls.Primitives
             IsPressed = false;
             if (!IsEnabled) return;
             e.Handled = true;
-            if (was && ClickMode == ClickMode.Release) OnClick();
+            if (was) OnClick();
         }
     }
 
     public class ToggleButton : ButtonBase
     {
-        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false, (d, e) => ((ToggleButton)d).CheckedChanged((bool?)e.NewValue)));
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton), new PropertyMetadata(false));
 
         public bool? IsChecked { get { return (bool?)GetValue(IsCheckedProperty); } set { SetValue(IsCheckedProperty, value); } }
-        public bool IsThreeState { get; set; }
 
-        public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
-        public event RoutedEventHandler Indeterminate;
-
-        void CheckedChanged(bool? v)
-        {
-            var h = v == true ? Checked : v == false ? Unchecked : Indeterminate;
-            if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
-        }
 
         protected override void OnClick()
         {
-            OnToggle();
+            IsChecked = IsChecked == false;
             base.OnClick();
-        }
-
-        protected internal virtual void OnToggle()
-        {
-            if (IsChecked == true) IsChecked = IsThreeState ? (bool?)null : false;
-            else IsChecked = IsChecked.HasValue;
         }
     }
 
@@ -434,14 +307,10 @@ namespace System.Windows.Controls.Primitives
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0, (d, e) => ((RangeBase)d).Coerce()));
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0, (d, e) => ((RangeBase)d).Coerce()));
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0, (d, e) => ((RangeBase)d).ValueChangedCore((double)e.OldValue, (double)e.NewValue)));
-        public static readonly DependencyProperty SmallChangeProperty = DependencyProperty.Register("SmallChange", typeof(double), typeof(RangeBase), new PropertyMetadata(0.1));
-        public static readonly DependencyProperty LargeChangeProperty = DependencyProperty.Register("LargeChange", typeof(double), typeof(RangeBase), new PropertyMetadata(1.0));
 
         public double Minimum { get { return (double)GetValue(MinimumProperty); } set { SetValue(MinimumProperty, value); } }
         public double Maximum { get { return (double)GetValue(MaximumProperty); } set { SetValue(MaximumProperty, value); } }
         public double Value { get { return (double)GetValue(ValueProperty); } set { SetValue(ValueProperty, value); } }
-        public double SmallChange { get { return (double)GetValue(SmallChangeProperty); } set { SetValue(SmallChangeProperty, value); } }
-        public double LargeChange { get { return (double)GetValue(LargeChangeProperty); } set { SetValue(LargeChangeProperty, value); } }
 
         public event RoutedPropertyChangedEventHandler<double> ValueChanged;
 

@@ -34,17 +34,17 @@ namespace WindowsPhone.Host
         {
             CheckVisible(element);
             FocusFor(element);
-            PressRelease(element, 1);
+            PressRelease(element);
             element.RaiseTap(new GestureEventArgs());
         }
 
-        static void PressRelease(UIElement element, int count)
+        static void PressRelease(UIElement element)
         {
             System.Windows.Input.Touch.Report(element, TouchAction.Down);
-            element.RaiseMouseLeftButtonDown(new MouseButtonEventArgs { ClickCount = count });
+            element.RaiseMouseLeftButtonDown(new MouseButtonEventArgs());
             element.RaiseManipulationStarted(new ManipulationStartedEventArgs());
             System.Windows.Input.Touch.Report(element, TouchAction.Up);
-            element.RaiseMouseLeftButtonUp(new MouseButtonEventArgs { ClickCount = count });
+            element.RaiseMouseLeftButtonUp(new MouseButtonEventArgs());
             element.RaiseManipulationCompleted(new ManipulationCompletedEventArgs());
         }
 
@@ -63,7 +63,7 @@ namespace WindowsPhone.Host
             Do(() =>
             {
                 TapNow(element);
-                PressRelease(element, 2);
+                PressRelease(element);
                 element.RaiseDoubleTap(new GestureEventArgs());
             });
         }
@@ -77,7 +77,7 @@ namespace WindowsPhone.Host
                 CheckVisible(element);
                 FocusFor(element);
                 System.Windows.Input.Touch.Report(element, TouchAction.Down);
-                element.RaiseMouseLeftButtonDown(new MouseButtonEventArgs { ClickCount = 1 });
+                element.RaiseMouseLeftButtonDown(new MouseButtonEventArgs());
                 element.RaiseManipulationStarted(new ManipulationStartedEventArgs());
                 element.RaiseHold(new GestureEventArgs());
                 System.Windows.Input.Touch.Report(element, TouchAction.Up);
@@ -85,8 +85,6 @@ namespace WindowsPhone.Host
             });
         }
 
-        /// <summary>Taps a button (Click is raised when it is enabled).</summary>
-        public static void Click(ButtonBase button) { Tap(button); }
 
         /// <summary>Drags a slider (or other range) to value: ManipulationStarted, Value (ValueChanged), ManipulationCompleted.</summary>
         public static void Slide(RangeBase range, double value)
@@ -129,35 +127,25 @@ namespace WindowsPhone.Host
             });
         }
 
-        public static int IndexOf(ItemsControl list, object item)
-        {
-            int i = Ui.Invoke(() => list.Items.IndexOf(item));
-            if (i < 0) throw new ArgumentException("The item is not in the list.");
-            return i;
-        }
 
-        /// <summary>Picks item index: a tap on it (a list box selects it; a panorama or pivot swipes to it).</summary>
+        /// <summary>Picks item index: a tap on it (a list box selects it; a panorama swipes to it).</summary>
         public static void Pick(ItemsControl list, int index)
         {
             var pano = list as Panorama;
-            var pivot = list as Pivot;
-            if (pano != null || pivot != null)
+            if (pano != null)
             {
                 Do(() =>
                 {
                     if (index < 0 || index >= list.Items.Count) throw new ArgumentOutOfRangeException("index");
-                    if (pano != null) pano.Show(list.Items[index], true); else pivot.Show(list.Items[index]);
+                    pano.Show(list.Items[index], true);
                 });
                 return;
             }
             Tap(ItemElement(list, index));
         }
 
-        public static void Pick(ItemsControl list, object item) { Pick(list, IndexOf(list, item)); }
         public static void DoubleTapItem(ItemsControl list, int index) { DoubleTap(ItemElement(list, index)); }
-        public static void DoubleTapItem(ItemsControl list, object item) { DoubleTapItem(list, IndexOf(list, item)); }
         public static void HoldItem(ItemsControl list, int index) { Hold(ItemElement(list, index)); }
-        public static void HoldItem(ItemsControl list, object item) { HoldItem(list, IndexOf(list, item)); }
         #endregion
 
         #region Application bar and keys
@@ -187,7 +175,7 @@ namespace WindowsPhone.Host
                 if (item == null) throw new InvalidOperationException("The application bar has no item \"" + text + "\".");
                 if (!item.IsEnabled) throw new InvalidOperationException("The application bar item \"" + text + "\" is disabled.");
                 var f = FocusManager.GetFocusedElement() as Control;
-                if (f is TextBox || f is PasswordBox) { var page = Ui.Page; if (page != null) page.Focus(); }
+                if (f is TextBox) { var page = Ui.Page; if (page != null) page.Focus(); }
                 ((ApplicationBarMenuItem)item).RaiseClick();
             });
         }
@@ -196,7 +184,7 @@ namespace WindowsPhone.Host
         /// the edit (TextChanged) and KeyUp. '\b' is Back, '\n' is Enter.</summary>
         public static void Type(Control box, string text)
         {
-            if (!(box is TextBox || box is PasswordBox)) throw new ArgumentException("Not a text box.");
+            if (!(box is TextBox)) throw new ArgumentException("Not a text box.");
             Do(() =>
             {
                 if (FocusManager.GetFocusedElement() != box)
@@ -232,61 +220,36 @@ namespace WindowsPhone.Host
                 char? ch = key == System.Windows.Input.Key.Enter ? '\n' : key == System.Windows.Input.Key.Space ? ' ' : (char?)null;
                 if (key >= System.Windows.Input.Key.D0 && key <= System.Windows.Input.Key.D9) ch = (char)('0' + (key - System.Windows.Input.Key.D0));
                 if (key >= System.Windows.Input.Key.A && key <= System.Windows.Input.Key.Z) ch = (char)('a' + (key - System.Windows.Input.Key.A));
-                var e = new KeyEventArgs(key, PlatformCode(key, ch)) { Char = ch };
+                var e = new KeyEventArgs(key) { Char = ch };
                 Send(target, e);
             });
         }
 
         static void KeyNow(UIElement target, char ch)
         {
-            Key key;
-            int code;
-            Map(ch, out key, out code);
-            Send(target, new KeyEventArgs(key, code) { Char = ch == '\b' ? (char?)null : ch });
+            Send(target, new KeyEventArgs(Map(ch)) { Char = ch == '\b' ? (char?)null : ch });
         }
 
         static void Send(UIElement target, KeyEventArgs e)
         {
             var tb = target as TextBox;
-            var pb = target as PasswordBox;
             if (tb != null) tb.TypeKey(e);
-            else if (pb != null) pb.TypeKey(e);
             else
             {
                 target.RaiseKeyDown(e);
-                target.RaiseKeyUp(new KeyEventArgs(e.Key, e.PlatformKeyCode) { Char = e.Char });
+                target.RaiseKeyUp(new KeyEventArgs(e.Key) { Char = e.Char });
             }
         }
 
-        static void Map(char ch, out Key key, out int code)
+        static Key Map(char ch)
         {
-            key = System.Windows.Input.Key.Unknown;
-            if (ch >= 'a' && ch <= 'z') key = System.Windows.Input.Key.A + (ch - 'a');
-            else if (ch >= 'A' && ch <= 'Z') key = System.Windows.Input.Key.A + (ch - 'A');
-            else if (ch >= '0' && ch <= '9') key = System.Windows.Input.Key.D0 + (ch - '0');
-            else if (ch == ' ') key = System.Windows.Input.Key.Space;
-            else if (ch == '\n' || ch == '\r') key = System.Windows.Input.Key.Enter;
-            else if (ch == '\b') key = System.Windows.Input.Key.Back;
-            code = PlatformCode(key, ch);
-        }
-
-        static int PlatformCode(Key key, char? ch)
-        {
-            if (key == System.Windows.Input.Key.Back) return 8;
-            if (key == System.Windows.Input.Key.Enter) return 13;
-            if (!ch.HasValue) return 0;
-            char c = ch.Value;
-            if (char.IsLetter(c) && c < 128) return char.ToUpperInvariant(c);
-            switch (c)
-            {
-                case '.': return 190;
-                case ',': return 188;
-                case '-': return 189;
-                case '/': return 191;
-                case ';': case ':': return 186;
-                case '=': case '+': return 187;
-                default: return c;
-            }
+            if (ch >= 'a' && ch <= 'z') return System.Windows.Input.Key.A + (ch - 'a');
+            if (ch >= 'A' && ch <= 'Z') return System.Windows.Input.Key.A + (ch - 'A');
+            if (ch >= '0' && ch <= '9') return System.Windows.Input.Key.D0 + (ch - '0');
+            if (ch == ' ') return System.Windows.Input.Key.Space;
+            if (ch == '\n' || ch == '\r') return System.Windows.Input.Key.Enter;
+            if (ch == '\b') return System.Windows.Input.Key.Back;
+            return System.Windows.Input.Key.Unknown;
         }
 
         /// <summary>The phone's Back key: the page's OnBackKeyPress may cancel; else the frame goes back,
@@ -299,12 +262,6 @@ namespace WindowsPhone.Host
                 if (frame == null) throw new InvalidOperationException("The app has no frame.");
                 frame.BackKey();
             });
-        }
-
-        /// <summary>Takes focus away from the focused control (to the page), as touching elsewhere does.</summary>
-        public static void Unfocus()
-        {
-            Do(() => { var page = Ui.Page; if (page != null) page.Focus(); });
         }
         #endregion
     }

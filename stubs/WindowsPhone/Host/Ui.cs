@@ -88,35 +88,23 @@ namespace WindowsPhone.Host
             }
             return false;
         }
-
-        /// <summary>Runs action on the UI thread, then waits until the work it queued is done.</summary>
-        public static void Run(Action action)
-        {
-            Invoke(action);
-            WaitIdle();
-        }
         #endregion
 
         #region The app
-        /// <summary>Creates the app (its constructor runs on the UI thread), raises Launching and Startup
-        /// and, given a start page, navigates the root frame there. Returns once the page is shown.</summary>
+        /// <summary>Creates the app (its constructor runs on the UI thread) and, given a start page,
+        /// navigates the root frame there. Returns once the page is shown.</summary>
         public static T Start<T>(Func<T> create, Uri startPage = null) where T : Application
         {
             IsAppClosed = false;
             var app = Invoke(create);
             Invoke(() =>
             {
-                foreach (var s in app.ApplicationLifetimeObjects.OfType<IApplicationService>()) s.StartService(new ApplicationServiceContext());
-                PhoneApplicationService.RaiseLaunching();
-                app.RaiseStartup();
                 var frame = Frame;
                 if (startPage != null && frame != null) frame.Navigate(startPage);
             });
             WaitIdle();
             return app;
         }
-
-        public static Application App { get { return Application.Current; } }
 
         /// <summary>The root frame (Application.Current.RootVisual).</summary>
         public static PhoneApplicationFrame Frame
@@ -132,13 +120,11 @@ namespace WindowsPhone.Host
 
         /// <summary>The Back key is pressed and the first page let the app close (Back at the start page).</summary>
         public static bool IsAppClosed { get; private set; }
-        public static event Action AppClosed;
 
         internal static void RaiseAppClosed()
         {
             IsAppClosed = true;
-            var h = AppClosed;
-            if (h != null) h(); else Device.Tell("The app closed.");
+            Device.Tell("The app closed.");
         }
         #endregion
 
@@ -200,8 +186,6 @@ namespace WindowsPhone.Host
         /// <summary>Answers message boxes (null: every box is answered OK). Called on the UI thread.</summary>
         public static Func<MessageBoxInfo, MessageBoxResult> MessageBoxAnswerer { get; set; }
 
-        /// <summary>Raised when the app shows a message box (after it is answered).</summary>
-        public static event Action<MessageBoxInfo> MessageBoxShown;
 
         /// <summary>The message boxes shown so far.</summary>
         public static IList<MessageBoxInfo> MessageBoxes { get { lock (gate) return messages.ToList(); } }
@@ -218,41 +202,31 @@ namespace WindowsPhone.Host
                 if (button == MessageBoxButton.OK && info.Result != MessageBoxResult.None) info.Result = MessageBoxResult.OK;
             }
             lock (gate) messages.Add(info);
-            var h = MessageBoxShown;
-            if (h != null) h(info);
-            else if (answer == null) Console.WriteLine("[message] " + info);
+            if (answer == null) Console.WriteLine("[message] " + info);
             return info.Result;
         }
         #endregion
 
         #region Errors
-        /// <summary>Exceptions that UI work let through (not handled by Application.UnhandledException).</summary>
+        /// <summary>Exceptions that UI work let through.</summary>
         public static IList<Exception> Errors { get { lock (gate) return errors.ToList(); } }
 
         public static void ClearErrors() { lock (gate) errors.Clear(); }
 
-        /// <summary>Raised for each exception that UI work let through.</summary>
-        public static event Action<Exception> UnhandledException;
 
         internal static void OnUnhandled(Exception ex)
         {
-            var app = Application.Current;
-            if (app != null && app.RaiseUnhandled(ex)) return;
             lock (gate) errors.Add(ex);
-            var h = UnhandledException;
-            if (h != null) h(ex); else Console.Error.WriteLine("[phone] unhandled on the UI thread: " + ex);
+            Console.Error.WriteLine("[phone] unhandled on the UI thread: " + ex);
         }
         #endregion
 
         #region Media
-        /// <summary>The length of a media source the MediaElement opens (null: it fails to open). By default a
-        /// WAV stream's or file's length (files below the device root), else zero.</summary>
-        public static Func<Uri, Stream, TimeSpan?> MediaLength { get; set; }
 
-        internal static TimeSpan? MediaLengthOf(Uri uri, Stream stream)
+        /// <summary>The length of a media source the MediaElement opens: a WAV stream's or file's length
+        /// (files below the device root), else zero.</summary>
+        internal static TimeSpan MediaLengthOf(Uri uri, Stream stream)
         {
-            var f = MediaLength;
-            if (f != null) return f(uri, stream);
             try
             {
                 if (stream != null) return WavLength(stream) ?? TimeSpan.Zero;

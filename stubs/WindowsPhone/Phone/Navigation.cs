@@ -13,39 +13,11 @@ using System.Xml.Linq;
 
 namespace System.Windows.Navigation
 {
-    public enum NavigationMode { New = 0, Back = 1, Forward = 2, Refresh = 3, Reset = 4 }
+    public enum NavigationMode { New = 0, Back = 1 }
 
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
-        internal NavigationEventArgs(object content, Uri uri, NavigationMode mode) : this(content, uri) { NavigationMode = mode; IsNavigationInitiator = true; }
-        public object Content { get; private set; }
-        public Uri Uri { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
-        public bool IsNavigationInitiator { get; private set; }
-    }
-
-    public class NavigatingCancelEventArgs : CancelEventArgs
-    {
-        internal NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; IsCancelable = true; IsNavigationInitiator = true; }
-        public Uri Uri { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
-        public bool IsCancelable { get; private set; }
-        public bool IsNavigationInitiator { get; private set; }
-    }
-
-    public class NavigationFailedEventArgs : EventArgs
-    {
-        internal NavigationFailedEventArgs(Uri uri, Exception ex) { Uri = uri; Exception = ex; }
-        public Uri Uri { get; private set; }
-        public Exception Exception { get; private set; }
-        public bool Handled { get; set; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
-    public delegate void NavigatingCancelEventHandler(object sender, NavigatingCancelEventArgs e);
-    public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
-    public delegate void NavigationStoppedEventHandler(object sender, NavigationEventArgs e);
 
     public sealed class JournalEntry : DependencyObject
     {
@@ -68,24 +40,8 @@ namespace System.Windows.Navigation
 
         public bool Navigate(Uri source) { return frame.Navigate(source); }
         public void GoBack() { frame.GoBack(); }
-        public void GoForward() { frame.GoForward(); }
-        public void StopLoading() { }
-        public void Refresh() { }
         public bool CanGoBack { get { return frame.CanGoBack; } }
-        public bool CanGoForward { get { return false; } }
-        public Uri Source { get { return frame.Source; } set { frame.Navigate(value); } }
-        public Uri CurrentSource { get { return frame.CurrentSource; } }
-        public IEnumerable<JournalEntry> BackStack { get { return frame.BackStack; } }
-        public JournalEntry RemoveBackEntry() { return frame.RemoveBackEntry(); }
-
-        public event NavigatedEventHandler Navigated { add { frame.Navigated += value; } remove { frame.Navigated -= value; } }
-        public event NavigatingCancelEventHandler Navigating { add { frame.Navigating += value; } remove { frame.Navigating -= value; } }
-        public event NavigationFailedEventHandler NavigationFailed { add { frame.NavigationFailed += value; } remove { frame.NavigationFailed -= value; } }
-        public event NavigationStoppedEventHandler NavigationStopped { add { frame.NavigationStopped += value; } remove { frame.NavigationStopped -= value; } }
-        public event EventHandler<FragmentNavigationEventArgs> FragmentNavigation;
     }
-
-    public sealed class FragmentNavigationEventArgs : EventArgs { public string Fragment { get; internal set; } }
 }
 
 namespace System.Windows.Controls
@@ -99,19 +55,13 @@ namespace System.Windows.Controls
         public NavigationService NavigationService { get { return navigationService; } }
         public NavigationContext NavigationContext { get { return navigationContext; } }
         public string Title { get; set; }
-        public NavigationCacheMode NavigationCacheMode { get; set; }
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnFragmentNavigation(FragmentNavigationEventArgs e) { }
 
         internal void CallNavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
         internal void CallNavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
-        internal void CallNavigatingFrom(NavigatingCancelEventArgs e) { OnNavigatingFrom(e); }
     }
-
-    public enum NavigationCacheMode { Disabled, Required, Enabled }
 
     public class Frame : ContentControl
     {
@@ -121,18 +71,10 @@ namespace System.Windows.Controls
 
         public Frame() { service = new NavigationService(this); }
 
-        public Uri Source { get; set; }
-        public Uri CurrentSource { get; private set; }
+        Uri currentSource;
         public bool CanGoBack { get { return backStack.Count > 0; } }
-        public bool CanGoForward { get { return false; } }
-        public IEnumerable<JournalEntry> BackStack { get { return backStack.AsEnumerable().Reverse().ToList(); } }
 
         public event NavigatedEventHandler Navigated;
-        public event NavigatingCancelEventHandler Navigating;
-        public event NavigationFailedEventHandler NavigationFailed;
-        public event NavigationStoppedEventHandler NavigationStopped;
-
-        internal override bool IsLiveRoot { get { return true; } }
 
         /// <summary>Navigates (queued on the UI thread, as the phone navigates after the caller returns).</summary>
         public bool Navigate(Uri source)
@@ -150,9 +92,6 @@ namespace System.Windows.Controls
             Dispatcher.BeginInvoke(new Action(() => { pending--; if (CanGoBack) NavigateNow(backStack[backStack.Count - 1].Source, NavigationMode.Back); }));
         }
 
-        public void GoForward() { throw new InvalidOperationException("No entries in forward stack"); }
-        public void StopLoading() { }
-
         public JournalEntry RemoveBackEntry()
         {
             if (backStack.Count == 0) return null;
@@ -161,16 +100,9 @@ namespace System.Windows.Controls
             return e;
         }
 
-        internal bool Navigating_ { get { return pending > 0; } }
-
         void NavigateNow(Uri uri, NavigationMode mode)
         {
             var old = Content as Page;
-            var navigating = new NavigatingCancelEventArgs(uri, mode);
-            var nh = Navigating;
-            if (nh != null) nh(this, navigating);
-            if (!navigating.Cancel && old != null) old.CallNavigatingFrom(navigating);
-            if (navigating.Cancel) return;
 
             Page page;
             if (mode == NavigationMode.Back)
@@ -185,21 +117,16 @@ namespace System.Windows.Controls
                 catch (Exception ex)
                 {
                     if (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
-                    var fe = new NavigationFailedEventArgs(uri, ex);
-                    var fh = NavigationFailed;
-                    if (fh != null) fh(this, fe);
-                    if (!fe.Handled) throw new InvalidOperationException("Navigation to " + uri + " failed: " + ex.Message, ex);
-                    return;
+                    throw new InvalidOperationException("Navigation to " + uri + " failed: " + ex.Message, ex);
                 }
                 page.navigationContext = new NavigationContext(ParseQuery(uri));
-                if (old != null) backStack.Add(new JournalEntry(CurrentSource, old));
+                if (old != null) backStack.Add(new JournalEntry(currentSource, old));
             }
             page.navigationService = service;
             page.uri = uri;
-            Source = uri;
-            CurrentSource = uri;
+            currentSource = uri;
             Content = page;
-            var args = new NavigationEventArgs(page, uri, mode);
+            var args = new NavigationEventArgs();
             if (old != null) old.CallNavigatedFrom(args);
             var h = Navigated;
             if (h != null) h(this, args);
@@ -246,17 +173,12 @@ namespace System.Windows.Controls
         {
             var e = new CancelEventArgs();
             var page = Content as Microsoft.Phone.Controls.PhoneApplicationPage;
-            var pf = this as Microsoft.Phone.Controls.PhoneApplicationFrame;
-            if (pf != null) pf.RaiseBackKeyPress(e);
             if (page != null) page.CallBackKeyPress(e);
             if (e.Cancel) return;
             if (CanGoBack) NavigateNow(backStack[backStack.Count - 1].Source, NavigationMode.Back);
             else
             {
-                if (page != null) page.CallNavigatedFrom(new NavigationEventArgs(null, new Uri("app://external/", UriKind.Absolute), NavigationMode.Back));
-                Microsoft.Phone.Shell.PhoneApplicationService.RaiseClosing();
-                var app = Application.Current;
-                if (app != null) app.RaiseExit();
+                if (page != null) page.CallNavigatedFrom(new NavigationEventArgs());
                 WindowsPhone.Host.Ui.RaiseAppClosed();
             }
         }

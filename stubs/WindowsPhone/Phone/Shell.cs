@@ -1,5 +1,5 @@
 // Stands in for the Windows Phone platform: the shell's UI on a page (application bar, system tray and
-// its progress indicator) and the application's lifetime service.
+// its progress indicator).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,11 +20,6 @@ namespace Microsoft.Phone.Shell
         event EventHandler Click;
     }
 
-    public interface IApplicationBarIconButton : IApplicationBarMenuItem
-    {
-        Uri IconUri { get; set; }
-    }
-
     public interface IApplicationBar
     {
         bool IsVisible { get; set; }
@@ -33,23 +28,13 @@ namespace Microsoft.Phone.Shell
         Color BackgroundColor { get; set; }
         Color ForegroundColor { get; set; }
         ApplicationBarMode Mode { get; set; }
-        double DefaultSize { get; }
-        double MiniSize { get; }
         IList Buttons { get; }
         IList MenuItems { get; }
-        event EventHandler<ApplicationBarStateChangedEventArgs> StateChanged;
-    }
-
-    public sealed class ApplicationBarStateChangedEventArgs : EventArgs
-    {
-        public ApplicationBarStateChangedEventArgs(bool isMenuVisible) { IsMenuVisible = isMenuVisible; }
-        public bool IsMenuVisible { get; private set; }
     }
 
     public class ApplicationBarMenuItem : IApplicationBarMenuItem
     {
         public ApplicationBarMenuItem() { IsEnabled = true; }
-        public ApplicationBarMenuItem(string text) : this() { Text = text; }
         public bool IsEnabled { get; set; }
         public string Text { get; set; }
         public event EventHandler Click;
@@ -58,10 +43,8 @@ namespace Microsoft.Phone.Shell
         public override string ToString() { return Text; }
     }
 
-    public class ApplicationBarIconButton : ApplicationBarMenuItem, IApplicationBarIconButton
+    public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
-        public ApplicationBarIconButton() { }
-        public ApplicationBarIconButton(Uri iconUri) { IconUri = iconUri; }
         public Uri IconUri { get; set; }
     }
 
@@ -93,11 +76,8 @@ namespace Microsoft.Phone.Shell
         public Color BackgroundColor { get; set; }
         public Color ForegroundColor { get; set; }
         public ApplicationBarMode Mode { get; set; }
-        public double DefaultSize { get { return 72; } }
-        public double MiniSize { get { return 30; } }
         public IList Buttons { get { return buttons; } }
         public IList MenuItems { get { return menuItems; } }
-        public event EventHandler<ApplicationBarStateChangedEventArgs> StateChanged;
     }
 
     public class ProgressIndicator : DependencyObject
@@ -137,54 +117,12 @@ namespace Microsoft.Phone.Shell
             }
         }
 
-        public static bool IsVisible { get { return GetIsVisible(Current); } set { SetIsVisible(Current, value); } }
-        public static double Opacity { get { return GetOpacity(Current); } set { SetOpacity(Current, value); } }
-        public static Color BackgroundColor { get { return GetBackgroundColor(Current); } set { SetBackgroundColor(Current, value); } }
-        public static Color ForegroundColor { get { return GetForegroundColor(Current); } set { SetForegroundColor(Current, value); } }
-        public static ProgressIndicator ProgressIndicator { get { return GetProgressIndicator(Current); } set { SetProgressIndicator(Current, value); } }
+        public static double Opacity { get { return (double)Current.GetValue(OpacityProperty); } set { Current.SetValue(OpacityProperty, value); } }
+        public static Color BackgroundColor { get { return (Color)Current.GetValue(BackgroundColorProperty); } }
+        public static Color ForegroundColor { get { return (Color)Current.GetValue(ForegroundColorProperty); } }
+        public static ProgressIndicator ProgressIndicator { get { return (ProgressIndicator)Current.GetValue(ProgressIndicatorProperty); } }
 
-        public static bool GetIsVisible(DependencyObject element) { return (bool)element.GetValue(IsVisibleProperty); }
-        public static void SetIsVisible(DependencyObject element, bool isVisible) { element.SetValue(IsVisibleProperty, isVisible); }
-        public static double GetOpacity(DependencyObject element) { return (double)element.GetValue(OpacityProperty); }
-        public static void SetOpacity(DependencyObject element, double opacity) { element.SetValue(OpacityProperty, opacity); }
-        public static Color GetBackgroundColor(DependencyObject element) { return (Color)element.GetValue(BackgroundColorProperty); }
-        public static void SetBackgroundColor(DependencyObject element, Color color) { element.SetValue(BackgroundColorProperty, color); }
-        public static Color GetForegroundColor(DependencyObject element) { return (Color)element.GetValue(ForegroundColorProperty); }
-        public static void SetForegroundColor(DependencyObject element, Color color) { element.SetValue(ForegroundColorProperty, color); }
-        public static ProgressIndicator GetProgressIndicator(DependencyObject element) { return (ProgressIndicator)element.GetValue(ProgressIndicatorProperty); }
         public static void SetProgressIndicator(DependencyObject element, ProgressIndicator progressIndicator) { element.SetValue(ProgressIndicatorProperty, progressIndicator); }
-    }
-
-    public enum IdleDetectionMode { Enabled = 0, Disabled = 1 }
-    public enum StartupMode { Launch = 0, Activate = 1 }
-
-    public class LaunchingEventArgs : EventArgs { }
-    public class ActivatedEventArgs : EventArgs { public bool IsApplicationInstancePreserved { get; internal set; } }
-    public class DeactivatedEventArgs : EventArgs { }
-    public class ClosingEventArgs : EventArgs { }
-
-    /// <summary>The application's lifetime: Launching when the host starts the app, Closing when it leaves.</summary>
-    public class PhoneApplicationService
-    {
-        static PhoneApplicationService current;
-        readonly Dictionary<string, object> state = new Dictionary<string, object>();
-
-        public PhoneApplicationService() { current = this; UserIdleDetectionMode = IdleDetectionMode.Enabled; ApplicationIdleDetectionMode = IdleDetectionMode.Enabled; }
-
-        public static PhoneApplicationService Current { get { return current ?? (current = new PhoneApplicationService()); } }
-
-        public IDictionary<string, object> State { get { return state; } }
-        public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
-        public StartupMode StartupMode { get { return StartupMode.Launch; } }
-
-        public event EventHandler<LaunchingEventArgs> Launching;
-        public event EventHandler<ActivatedEventArgs> Activated;
-        public event EventHandler<DeactivatedEventArgs> Deactivated;
-        public event EventHandler<ClosingEventArgs> Closing;
-
-        internal static void RaiseLaunching() { var c = current; if (c == null) return; var h = c.Launching; if (h != null) h(c, new LaunchingEventArgs()); }
-        internal static void RaiseClosing() { var c = current; if (c == null) return; var h = c.Closing; if (h != null) h(c, new ClosingEventArgs()); }
     }
 }
 
@@ -198,8 +136,6 @@ namespace System.Windows.Controls.Primitives
     {
         public static readonly DependencyProperty ChildProperty = DependencyProperty.Register("Child", typeof(UIElement), typeof(Popup), new PropertyMetadata(null, (d, e) => ((Popup)d).ChildChanged(e.OldValue as UIElement, e.NewValue as UIElement)));
         public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(Popup), new PropertyMetadata(false, (d, e) => ((Popup)d).OpenChanged((bool)e.NewValue)));
-        public static readonly DependencyProperty HorizontalOffsetProperty = DependencyProperty.Register("HorizontalOffset", typeof(double), typeof(Popup), null);
-        public static readonly DependencyProperty VerticalOffsetProperty = DependencyProperty.Register("VerticalOffset", typeof(double), typeof(Popup), null);
 
         static readonly List<Popup> open = new List<Popup>();
 
@@ -207,13 +143,6 @@ namespace System.Windows.Controls.Primitives
 
         public UIElement Child { get { return (UIElement)GetValue(ChildProperty); } set { SetValue(ChildProperty, value); } }
         public bool IsOpen { get { return (bool)GetValue(IsOpenProperty); } set { SetValue(IsOpenProperty, value); } }
-        public double HorizontalOffset { get { return (double)GetValue(HorizontalOffsetProperty); } set { SetValue(HorizontalOffsetProperty, value); } }
-        public double VerticalOffset { get { return (double)GetValue(VerticalOffsetProperty); } set { SetValue(VerticalOffsetProperty, value); } }
-
-        public event EventHandler Opened;
-        public event EventHandler Closed;
-
-        internal override bool IsLiveRoot { get { return IsOpen; } }
 
         /// <summary>An open popup shows its child.</summary>
         internal override IEnumerable<UIElement> VisualChildren
@@ -237,11 +166,6 @@ namespace System.Windows.Controls.Primitives
             var c = Child;
             if (isOpen) { if (c != null && !c.isLoaded) c.GoLive(); }
             else if (c != null && c.isLoaded) c.GoDead();
-            Dispatcher.BeginInvoke(new Action(() =>
-            {
-                var h = isOpen ? Opened : Closed;
-                if (h != null) h(this, EventArgs.Empty);
-            }));
         }
     }
 }

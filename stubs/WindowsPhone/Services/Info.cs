@@ -1,13 +1,6 @@
-// Stands in for the Windows Phone platform: what the phone tells about itself (here: this process and machine).
-using System;
-using System.Diagnostics;
-
+// Stands in for the Windows Phone platform: what the phone tells about itself. The project reads none
+// of it; its files name the namespace in usings.
 namespace Microsoft.Phone.Info
 {
-    public static class DeviceStatus
-    {
-        public static long DeviceTotalMemory { get { return GC.GetGCMemoryInfo().TotalAvailableMemoryBytes; } }
-        public static long ApplicationCurrentMemoryUsage { get { return Process.GetCurrentProcess().WorkingSet64; } }
-        public static long ApplicationPeakMemoryUsage { get { return Process.GetCurrentProcess().PeakWorkingSet64; } }
-    }
+    public static class DeviceStatus { }
 }

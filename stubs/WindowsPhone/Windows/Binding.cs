@@ -1,5 +1,5 @@
 // Stands in for the Windows Phone platform: data binding. A binding reads its path from Source,
-// ElementName, RelativeSource or the target's inherited DataContext, follows PropertyChanged of every
+// ElementName or the target's inherited DataContext, follows PropertyChanged of every
 // object on the path, and (TwoWay) writes target changes back.
 using System;
 using System.Collections.Generic;
@@ -12,8 +12,7 @@ namespace System.Windows
 {
     public sealed class PropertyPath
     {
-        public PropertyPath(string path, params object[] pathParameters) { Path = path; }
-        public PropertyPath(object parameter) { Path = parameter == null ? null : parameter.ToString(); }
+        public PropertyPath(string path) { Path = path; }
         public string Path { get; private set; }
         public override string ToString() { return Path; }
     }
@@ -21,18 +20,7 @@ namespace System.Windows
 
 namespace System.Windows.Data
 {
-    public enum BindingMode { OneWay = 1, OneTime = 2, TwoWay = 3 }
-
-    public enum UpdateSourceTrigger { Default = 0, PropertyChanged = 1, Explicit = 3 }
-
-    public enum RelativeSourceMode { TemplatedParent = 1, Self = 2 }
-
-    public class RelativeSource
-    {
-        public RelativeSource() { }
-        public RelativeSource(RelativeSourceMode mode) { Mode = mode; }
-        public RelativeSourceMode Mode { get; set; }
-    }
+    public enum BindingMode { OneWay = 1, TwoWay = 3 }
 
     public interface IValueConverter
     {
@@ -40,14 +28,7 @@ namespace System.Windows.Data
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public abstract class BindingBase
-    {
-        public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
-        public string StringFormat { get; set; }
-    }
-
-    public class Binding : BindingBase
+    public class Binding
     {
         public Binding() { Mode = BindingMode.OneWay; }
         public Binding(string path) : this() { if (path != null) Path = new PropertyPath(path); }
@@ -56,20 +37,9 @@ namespace System.Windows.Data
         public BindingMode Mode { get; set; }
         public object Source { get; set; }
         public string ElementName { get; set; }
-        public RelativeSource RelativeSource { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-        public CultureInfo ConverterCulture { get; set; }
-        public UpdateSourceTrigger UpdateSourceTrigger { get; set; }
-        public bool ValidatesOnExceptions { get; set; }
-        public bool NotifyOnValidationError { get; set; }
-        public bool ValidatesOnDataErrors { get; set; }
-        public bool ValidatesOnNotifyDataErrors { get; set; }
     }
 
-    public abstract class BindingExpressionBase : Expression { }
-
-    public sealed class BindingExpression : BindingExpressionBase
+    public sealed class BindingExpression
     {
         readonly Binding binding;
         DependencyObject target;
@@ -83,7 +53,6 @@ namespace System.Windows.Data
         internal BindingExpression(Binding binding) { this.binding = binding; }
 
         public Binding ParentBinding { get { return binding; } }
-        public object DataItem { get; private set; }
 
         internal void Attach(DependencyObject t, DependencyProperty dp)
         {
@@ -112,14 +81,8 @@ namespace System.Windows.Data
         object ResolveSource()
         {
             if (binding.Source != null) return binding.Source;
-            if (binding.RelativeSource != null)
-            {
-                if (binding.RelativeSource.Mode == RelativeSourceMode.Self) return target;
-                var fe0 = target as FrameworkElement;
-                return fe0 == null ? null : fe0.TemplatedParent;
-            }
-            var fe = target as FrameworkElement ?? FrameworkElement.MentorOf(target);
-            if (!string.IsNullOrEmpty(binding.ElementName)) return fe == null ? null : fe.FindNameInScope(binding.ElementName);
+            var fe = target as FrameworkElement;
+            if (!string.IsNullOrEmpty(binding.ElementName)) return fe == null ? null : fe.FindName(binding.ElementName);
             if (fe == null) return null;
             if (property == FrameworkElement.DataContextProperty && target == fe)
             {
@@ -136,12 +99,10 @@ namespace System.Windows.Data
             if (!target.CheckAccess()) { var t = target; t.Dispatcher.BeginInvoke(new Action(Refresh)); return; }
             Unwatch();
             leaf = null; leafName = null;
-            object src = ResolveSource();
-            DataItem = src;
             bool ok = true;
-            object value = src;
+            object value = ResolveSource();
             string path = binding.Path == null ? null : binding.Path.Path;
-            if (!string.IsNullOrEmpty(path) && path != ".")
+            if (!string.IsNullOrEmpty(path))
             {
                 var parts = path.Split('.');
                 for (int i = 0; i < parts.Length; i++)
@@ -152,23 +113,11 @@ namespace System.Windows.Data
                     if (!TryGet(value, parts[i], out value)) { ok = false; break; }
                 }
             }
-            if (binding.Mode == BindingMode.OneTime) Unwatch();
-            if (!ok) value = binding.FallbackValue ?? property.DefaultValue;
-            else
-            {
-                if (binding.Converter != null)
-                    value = binding.Converter.Convert(value, property.PropertyType, binding.ConverterParameter, binding.ConverterCulture ?? CultureInfo.CurrentCulture);
-                if (value == null && binding.TargetNullValue != null) value = binding.TargetNullValue;
-                if (value != null && !string.IsNullOrEmpty(binding.StringFormat))
-                {
-                    var f = binding.StringFormat;
-                    value = string.Format(CultureInfo.CurrentCulture, f.Contains("{") ? f : "{0:" + f + "}", value);
-                }
-            }
+            if (!ok) value = property.DefaultValue;
             try { value = Xaml.XamlConvert.Coerce(value, property.PropertyType); }
             catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidCastException || ex is OverflowException)
             {
-                value = binding.FallbackValue ?? property.DefaultValue;   // the phone only traces a value that doesn't fit
+                value = property.DefaultValue;   // the phone only traces a value that doesn't fit
             }
             updating = true;
             try { target.SetValueCore(property, value, true); }
@@ -199,37 +148,17 @@ namespace System.Windows.Data
         static bool TryGet(object o, string member, out object value)
         {
             value = null;
-            string index = null;
-            int b = member.IndexOf('[');
-            if (b >= 0) { index = member.Substring(b + 1).TrimEnd(']'); member = member.Substring(0, b); }
-            if (member.StartsWith("(")) member = member.Trim('(', ')').Split('.')[1];
-            if (member.Length > 0)
+            var pi = FindProperty(o.GetType(), member);
+            if (pi != null)
             {
-                var pi = FindProperty(o.GetType(), member);
-                if (pi != null)
-                {
-                    try { value = pi.GetValue(o, null); }
-                    catch (TargetInvocationException) { return false; }
-                }
-                else
-                {
-                    var d = o as DependencyObject;
-                    var dp = d == null ? null : DependencyProperty.Find(o.GetType(), member);
-                    if (dp == null) return false;
-                    value = d.GetValue(dp);
-                }
+                try { value = pi.GetValue(o, null); }
+                catch (TargetInvocationException) { return false; }
+                return true;
             }
-            else value = o;
-            if (index != null)
-            {
-                if (value == null) return false;
-                var list = value as System.Collections.IList;
-                int i;
-                if (list != null && int.TryParse(index, out i)) { if (i < 0 || i >= list.Count) return false; value = list[i]; return true; }
-                var ip = value.GetType().GetProperty("Item", new[] { typeof(string) });
-                if (ip == null) return false;
-                value = ip.GetValue(value, new object[] { index });
-            }
+            var d = o as DependencyObject;
+            var dp = d == null ? null : DependencyProperty.Find(o.GetType(), member);
+            if (dp == null) return false;
+            value = d.GetValue(dp);
             return true;
         }
 
@@ -246,7 +175,7 @@ namespace System.Windows.Data
         /// <summary>The target's value changed (not through this binding).</summary>
         internal void TargetChanged()
         {
-            if (updating || binding.Mode != BindingMode.TwoWay || binding.UpdateSourceTrigger == UpdateSourceTrigger.Explicit) return;
+            if (updating || binding.Mode != BindingMode.TwoWay) return;
             UpdateSource();
         }
 
@@ -259,8 +188,6 @@ namespace System.Windows.Data
             DependencyProperty dp = null;
             if (pi == null && leaf is DependencyObject) { dp = DependencyProperty.Find(leaf.GetType(), leafName); if (dp != null) type = dp.PropertyType; }
             if (type == null) return;
-            if (binding.Converter != null)
-                value = binding.Converter.ConvertBack(value, type, binding.ConverterParameter, binding.ConverterCulture ?? CultureInfo.CurrentCulture);
             updating = true;
             try
             {
@@ -275,9 +202,4 @@ namespace System.Windows.Data
             finally { updating = false; }
         }
     }
-}
-
-namespace System.Windows
-{
-    public abstract class Expression { }
 }

@@ -35,8 +35,6 @@ namespace System.Windows
         public object NewValue { get; private set; }
     }
 
-    public delegate void DependencyPropertyChangedEventHandler(object sender, DependencyPropertyChangedEventArgs e);
-
     public sealed class DependencyProperty
     {
         public static readonly object UnsetValue = new object();
@@ -47,7 +45,6 @@ namespace System.Windows
         internal Type PropertyType { get; private set; }
         internal Type OwnerType { get; private set; }
         internal PropertyMetadata Metadata { get; private set; }
-        internal bool IsAttached { get; private set; }
         internal bool Inherits { get; set; }
 
         bool defaultCoerced;
@@ -56,17 +53,17 @@ namespace System.Windows
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
-            return Add(name, propertyType, ownerType, typeMetadata, false);
+            return Add(name, propertyType, ownerType, typeMetadata);
         }
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
         {
-            return Add(name, propertyType, ownerType, defaultMetadata, true);
+            return Add(name, propertyType, ownerType, defaultMetadata);
         }
 
-        static DependencyProperty Add(string name, Type propertyType, Type ownerType, PropertyMetadata md, bool attached)
+        static DependencyProperty Add(string name, Type propertyType, Type ownerType, PropertyMetadata md)
         {
-            var dp = new DependencyProperty { Name = name, PropertyType = propertyType, OwnerType = ownerType, Metadata = md, IsAttached = attached };
+            var dp = new DependencyProperty { Name = name, PropertyType = propertyType, OwnerType = ownerType, Metadata = md };
             lock (registry)
             {
                 Dictionary<string, DependencyProperty> map;
@@ -167,18 +164,6 @@ namespace System.Windows
             }
         }
 
-        public void ClearValue(DependencyProperty dp)
-        {
-            if (bindings != null)
-            {
-                BindingExpression b;
-                if (bindings.TryGetValue(dp, out b)) { b.Detach(); bindings.Remove(dp); }
-            }
-            if (!values.ContainsKey(dp)) return;
-            var old = GetValue(dp);
-            values.Remove(dp);
-            Changed(dp, old, GetValue(dp));
-        }
 
         void Changed(DependencyProperty dp, object old, object value)
         {

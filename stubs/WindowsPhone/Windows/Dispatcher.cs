@@ -6,15 +6,11 @@ using System.Threading;
 
 namespace System.Windows.Threading
 {
-
     public sealed class DispatcherOperation
     {
         internal Delegate Method;
         internal object[] Args;
-        public DispatcherOperationStatus Status { get; internal set; }
     }
-
-    public enum DispatcherOperationStatus { Pending, Aborted, Completed, Executing }
 
     public sealed class Dispatcher
     {
@@ -61,11 +57,7 @@ namespace System.Windows.Threading
                     op = queue.Dequeue();
                     busy++;
                 }
-                try
-                {
-                    op.Status = DispatcherOperationStatus.Executing;
-                    Execute(op.Method, op.Args);
-                }
+                try { Execute(op.Method, op.Args); }
                 catch (Exception ex)
                 {
                     if (ex is System.Reflection.TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
@@ -73,7 +65,6 @@ namespace System.Windows.Threading
                 }
                 finally
                 {
-                    op.Status = DispatcherOperationStatus.Completed;
                     lock (gate) { busy--; executed++; Monitor.PulseAll(gate); }
                 }
             }
@@ -113,7 +104,6 @@ namespace System.Windows.Threading
     public sealed class DispatcherSynchronizationContext : SynchronizationContext
     {
         readonly Dispatcher dispatcher;
-        public DispatcherSynchronizationContext() : this(Deployment.Current.Dispatcher) { }
         public DispatcherSynchronizationContext(Dispatcher dispatcher) { this.dispatcher = dispatcher; }
         public override void Post(SendOrPostCallback d, object state) { dispatcher.BeginInvoke(new Action(() => d(state))); }
         public override void Send(SendOrPostCallback d, object state) { WindowsPhone.Host.Ui.Invoke(() => d(state)); }

@@ -14,12 +14,9 @@ namespace System.Windows
 
     public class ExceptionRoutedEventArgs : RoutedEventArgs
     {
-        public ExceptionRoutedEventArgs() { }
         public ExceptionRoutedEventArgs(Exception ex) { ErrorException = ex; }
         public Exception ErrorException { get; internal set; }
     }
-
-    public delegate void ExceptionRoutedEventHandler(object sender, ExceptionRoutedEventArgs e);
 
     public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
     {
@@ -30,20 +27,5 @@ namespace System.Windows
 
     public delegate void RoutedPropertyChangedEventHandler<T>(object sender, RoutedPropertyChangedEventArgs<T> e);
 
-    public class StartupEventArgs : EventArgs { }
 
-    public class ApplicationUnhandledExceptionEventArgs : EventArgs
-    {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex, bool handled) { ExceptionObject = ex; Handled = handled; }
-        public Exception ExceptionObject { get; set; }
-        public bool Handled { get; set; }
-    }
-
-    public class SizeChangedEventArgs : RoutedEventArgs
-    {
-        public Size NewSize { get; internal set; }
-        public Size PreviousSize { get; internal set; }
-    }
-
-    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
 }

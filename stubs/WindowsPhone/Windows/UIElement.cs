@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 
 namespace System.Windows
 {
@@ -23,33 +22,13 @@ namespace System.Windows
     public abstract class UIElement : DependencyObject
     {
         public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register("Visibility", typeof(Visibility), typeof(UIElement), new PropertyMetadata(Visibility.Visible));
-        public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
         public static readonly DependencyProperty IsHitTestVisibleProperty = DependencyProperty.Register("IsHitTestVisible", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
-        public static readonly DependencyProperty RenderTransformProperty = DependencyProperty.Register("RenderTransform", typeof(Transform), typeof(UIElement), null);
 
         internal UIElement visualParent;
         internal bool isLoaded;
 
         public Visibility Visibility { get { return (Visibility)GetValue(VisibilityProperty); } set { SetValue(VisibilityProperty, value); } }
-        public double Opacity { get { return (double)GetValue(OpacityProperty); } set { SetValue(OpacityProperty, value); } }
         public bool IsHitTestVisible { get { return (bool)GetValue(IsHitTestVisibleProperty); } set { SetValue(IsHitTestVisibleProperty, value); } }
-        public Transform RenderTransform { get { return (Transform)GetValue(RenderTransformProperty); } set { SetValue(RenderTransformProperty, value); } }
-        public Point RenderTransformOrigin { get; set; }
-        public Projection Projection { get; set; }
-        public CacheMode CacheMode { get; set; }
-        public Geometry Clip { get; set; }
-        public Size DesiredSize { get { return RenderSize; } }
-        public virtual Size RenderSize { get { return new Size(0, 0); } }
-        public bool AllowDrop { get; set; }
-
-        public void Measure(Size availableSize) { }
-        public void Arrange(Rect finalRect) { }
-        public void InvalidateMeasure() { }
-        public void InvalidateArrange() { }
-        public void UpdateLayout() { }
-        public bool CaptureMouse() { return true; }
-        public void ReleaseMouseCapture() { }
-        public GeneralTransform TransformToVisual(UIElement visual) { return new TranslateTransform(); }
 
         #region Tree
         /// <summary>The elements this one shows (panels' children, content, the applied template...).</summary>
@@ -69,18 +48,6 @@ namespace System.Windows
             if (fe != null) fe.ParentChanged(oldDc);
             if (parent != null && parent.isLoaded) child.GoLive();
             else if (parent == null && child.isLoaded) child.GoDead();
-        }
-
-        internal virtual bool IsLiveRoot { get { return false; } }
-
-        internal bool InLiveTree
-        {
-            get
-            {
-                for (var e = this; e != null; e = e.visualParent)
-                    if (e.IsLiveRoot) return true;
-                return false;
-            }
         }
 
         /// <summary>Marks the subtree loaded and raises Loaded on it (queued, as the phone does after layout).</summary>
@@ -138,16 +105,10 @@ namespace System.Windows
         public event EventHandler<GestureEventArgs> DoubleTap;
         public event EventHandler<GestureEventArgs> Hold;
         public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
-        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
-        public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
+                public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
         public event MouseButtonEventHandler MouseLeftButtonDown;
-        public event MouseButtonEventHandler MouseLeftButtonUp;
-        public event MouseEventHandler MouseMove;
-        public event MouseEventHandler MouseEnter;
-        public event MouseEventHandler MouseLeave;
         public event KeyEventHandler KeyDown;
         public event KeyEventHandler KeyUp;
-        public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
         /// <summary>Raises the event on this element and then on each parent until one handles it.</summary>
@@ -160,14 +121,13 @@ namespace System.Windows
         internal void RaiseTap(GestureEventArgs e) { Bubble(e, el => { el.ClassTap(e); Fire(el.Tap, el, e); }); }
         internal void RaiseDoubleTap(GestureEventArgs e) { Bubble(e, el => { el.ClassDoubleTap(e); Fire(el.DoubleTap, el, e); }); }
         internal void RaiseHold(GestureEventArgs e) { Bubble(e, el => { el.ClassHold(e); Fire(el.Hold, el, e); }); }
-        internal void RaiseManipulationStarted(ManipulationStartedEventArgs e) { e.ManipulationContainer = this; Bubble(e, el => { el.ClassManipulationStarted(e); Fire(el.ManipulationStarted, el, e); }); }
-        internal void RaiseManipulationDelta(ManipulationDeltaEventArgs e) { e.ManipulationContainer = this; Bubble(e, el => { el.ClassManipulationDelta(e); Fire(el.ManipulationDelta, el, e); }); }
-        internal void RaiseManipulationCompleted(ManipulationCompletedEventArgs e) { e.ManipulationContainer = this; Bubble(e, el => { el.ClassManipulationCompleted(e); Fire(el.ManipulationCompleted, el, e); }); }
+        internal void RaiseManipulationStarted(ManipulationStartedEventArgs e) { Bubble(e, el => { el.ClassManipulationStarted(e); Fire(el.ManipulationStarted, el, e); }); }
+        internal void RaiseManipulationCompleted(ManipulationCompletedEventArgs e) { Bubble(e, el => { el.ClassManipulationCompleted(e); Fire(el.ManipulationCompleted, el, e); }); }
         internal void RaiseMouseLeftButtonDown(MouseButtonEventArgs e) { Bubble(e, el => { el.ClassMouseLeftButtonDown(e); var h = el.MouseLeftButtonDown; if (h != null) h(el, e); }); }
-        internal void RaiseMouseLeftButtonUp(MouseButtonEventArgs e) { Bubble(e, el => { el.ClassMouseLeftButtonUp(e); var h = el.MouseLeftButtonUp; if (h != null) h(el, e); }); }
+        internal void RaiseMouseLeftButtonUp(MouseButtonEventArgs e) { Bubble(e, el => { el.ClassMouseLeftButtonUp(e); }); }
         internal void RaiseKeyDown(KeyEventArgs e) { Bubble(e, el => { el.ClassKeyDown(e); var h = el.KeyDown; if (h != null) h(el, e); }); }
         internal void RaiseKeyUp(KeyEventArgs e) { Bubble(e, el => { el.ClassKeyUp(e); var h = el.KeyUp; if (h != null) h(el, e); }); }
-        internal void RaiseGotFocus(RoutedEventArgs e) { e.OriginalSource = this; for (var el = this; el != null; el = el.visualParent) { el.ClassGotFocus(e); var h = el.GotFocus; if (h != null) h(el, e); } }
+        internal void RaiseGotFocus(RoutedEventArgs e) { e.OriginalSource = this; for (var el = this; el != null; el = el.visualParent) el.ClassGotFocus(e); }
         internal void RaiseLostFocus(RoutedEventArgs e) { e.OriginalSource = this; for (var el = this; el != null; el = el.visualParent) { el.ClassLostFocus(e); var h = el.LostFocus; if (h != null) h(el, e); } }
 
         static void Fire<T>(EventHandler<T> h, object sender, T e) { if (h != null) h(sender, e); }
@@ -176,7 +136,6 @@ namespace System.Windows
         internal virtual void ClassDoubleTap(GestureEventArgs e) { }
         internal virtual void ClassHold(GestureEventArgs e) { }
         internal virtual void ClassManipulationStarted(ManipulationStartedEventArgs e) { }
-        internal virtual void ClassManipulationDelta(ManipulationDeltaEventArgs e) { }
         internal virtual void ClassManipulationCompleted(ManipulationCompletedEventArgs e) { }
         internal virtual void ClassMouseLeftButtonDown(MouseButtonEventArgs e) { }
         internal virtual void ClassMouseLeftButtonUp(MouseButtonEventArgs e) { }
@@ -194,15 +153,10 @@ namespace System.Windows
         public static readonly DependencyProperty TagProperty = DependencyProperty.Register("Tag", typeof(object), typeof(FrameworkElement), null);
         public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
         public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.NaN));
-        public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register("MinWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty MinHeightProperty = DependencyProperty.Register("MinHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(0.0));
-        public static readonly DependencyProperty MaxWidthProperty = DependencyProperty.Register("MaxWidth", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
-        public static readonly DependencyProperty MaxHeightProperty = DependencyProperty.Register("MaxHeight", typeof(double), typeof(FrameworkElement), new PropertyMetadata(double.PositiveInfinity));
         public static readonly DependencyProperty MarginProperty = DependencyProperty.Register("Margin", typeof(Thickness), typeof(FrameworkElement), null);
         public static readonly DependencyProperty HorizontalAlignmentProperty = DependencyProperty.Register("HorizontalAlignment", typeof(HorizontalAlignment), typeof(FrameworkElement), new PropertyMetadata(HorizontalAlignment.Stretch));
         public static readonly DependencyProperty VerticalAlignmentProperty = DependencyProperty.Register("VerticalAlignment", typeof(VerticalAlignment), typeof(FrameworkElement), new PropertyMetadata(VerticalAlignment.Stretch));
-        public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement), new PropertyMetadata(null, (d, e) => ((FrameworkElement)d).ApplyStyle(e.NewValue as Style)));
-        public static readonly DependencyProperty FlowDirectionProperty = DependencyProperty.Register("FlowDirection", typeof(FlowDirection), typeof(FrameworkElement), null);
+        public static readonly DependencyProperty StyleProperty = DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement), new PropertyMetadata(null, (d, e) => { if (e.NewValue != null) Xaml.Themes.ApplyThemeStyle((FrameworkElement)d, (Style)e.NewValue); }));
 
         static DependencyProperty Inherited(DependencyProperty dp) { dp.Inherits = true; return dp; }
 
@@ -220,17 +174,10 @@ namespace System.Windows
         public object Tag { get { return GetValue(TagProperty); } set { SetValue(TagProperty, value); } }
         public double Width { get { return (double)GetValue(WidthProperty); } set { SetValue(WidthProperty, value); } }
         public double Height { get { return (double)GetValue(HeightProperty); } set { SetValue(HeightProperty, value); } }
-        public double MinWidth { get { return (double)GetValue(MinWidthProperty); } set { SetValue(MinWidthProperty, value); } }
-        public double MinHeight { get { return (double)GetValue(MinHeightProperty); } set { SetValue(MinHeightProperty, value); } }
-        public double MaxWidth { get { return (double)GetValue(MaxWidthProperty); } set { SetValue(MaxWidthProperty, value); } }
-        public double MaxHeight { get { return (double)GetValue(MaxHeightProperty); } set { SetValue(MaxHeightProperty, value); } }
         public Thickness Margin { get { return (Thickness)GetValue(MarginProperty); } set { SetValue(MarginProperty, value); } }
         public HorizontalAlignment HorizontalAlignment { get { return (HorizontalAlignment)GetValue(HorizontalAlignmentProperty); } set { SetValue(HorizontalAlignmentProperty, value); } }
         public VerticalAlignment VerticalAlignment { get { return (VerticalAlignment)GetValue(VerticalAlignmentProperty); } set { SetValue(VerticalAlignmentProperty, value); } }
         public Style Style { get { return (Style)GetValue(StyleProperty); } set { SetValue(StyleProperty, value); } }
-        public FlowDirection FlowDirection { get { return (FlowDirection)GetValue(FlowDirectionProperty); } set { SetValue(FlowDirectionProperty, value); } }
-        public System.Windows.Markup.XmlLanguage Language { get; set; }
-        public object Cursor { get; set; }
 
         /// <summary>No layout runs: the set size, or the parent's, or the phone's screen.</summary>
         public double ActualWidth
@@ -260,7 +207,6 @@ namespace System.Windows
         /// <summary>The size an element takes by its content (text), when it has one.</summary>
         internal virtual Size? NaturalSize { get { return null; } }
 
-        public override Size RenderSize { get { return new Size(ActualWidth, ActualHeight); } }
 
         public ResourceDictionary Resources
         {
@@ -274,9 +220,6 @@ namespace System.Windows
 
         public event RoutedEventHandler Loaded;
         public event RoutedEventHandler Unloaded;
-        public event SizeChangedEventHandler SizeChanged;
-        public event EventHandler LayoutUpdated;
-        public event EventHandler<System.Windows.Controls.ValidationErrorEventArgs> BindingValidationError;
 
         internal void RaiseLoaded() { var h = Loaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
         internal void RaiseUnloaded() { var h = Unloaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
@@ -296,7 +239,6 @@ namespace System.Windows
             return FindByName(this, name);
         }
 
-        internal object FindNameInScope(string name) { return FindName(name); }
 
         static object FindByName(UIElement e, string name)
         {
@@ -310,8 +252,6 @@ namespace System.Windows
             return null;
         }
 
-        /// <summary>The element whose DataContext a binding on a non-element object (a brush...) reads.</summary>
-        internal static FrameworkElement MentorOf(DependencyObject d) { return null; }
         #endregion
 
         #region Bindings and inherited values
@@ -365,27 +305,7 @@ namespace System.Windows
         {
             get { return templateRoot != null ? new[] { templateRoot } : Enumerable.Empty<UIElement>(); }
         }
-
-        void ApplyStyle(Style style)
-        {
-            for (var s = style; s != null; s = s.BasedOn)
-                foreach (var setter in s.Setters.OfType<Setter>())
-                {
-                    var dp = setter.ResolveProperty(GetType());
-                    if (dp != null && !HasLocalValue(dp)) SetValue(dp, setter.Value);
-                }
-        }
         #endregion
 
-    }
-}
-
-namespace System.Windows.Markup
-{
-    public sealed class XmlLanguage
-    {
-        XmlLanguage(string tag) { IetfLanguageTag = tag; }
-        public string IetfLanguageTag { get; private set; }
-        public static XmlLanguage GetLanguage(string ietfLanguageTag) { return new XmlLanguage(ietfLanguageTag); }
     }
 }

@@ -46,41 +46,18 @@ namespace System.Windows.Xaml
             if (type.IsEnum) return Enum.Parse(type, s, true);
             if (type == typeof(bool)) return bool.Parse(s);
             if (type == typeof(double)) return ParseDouble(s);
-            if (type == typeof(float)) return (float)ParseDouble(s);
             if (type == typeof(int)) return int.Parse(s, inv);
-            if (type == typeof(long)) return long.Parse(s, inv);
-            if (type == typeof(byte)) return byte.Parse(s, inv);
             if (type == typeof(Thickness)) { var d = Numbers(s); return d.Length == 1 ? new Thickness(d[0]) : d.Length == 2 ? new Thickness(d[0], d[1], d[0], d[1]) : new Thickness(d[0], d[1], d[2], d[3]); }
-            if (type == typeof(CornerRadius)) { var d = Numbers(s); return d.Length == 1 ? new CornerRadius(d[0]) : new CornerRadius(d[0], d[1], d[2], d[3]); }
-            if (type == typeof(Point)) { var d = Numbers(s); return new Point(d[0], d[1]); }
-            if (type == typeof(Size)) { var d = Numbers(s); return new Size(d[0], d[1]); }
-            if (type == typeof(Rect)) { var d = Numbers(s); return new Rect(d[0], d[1], d[2], d[3]); }
             if (type == typeof(GridLength))
             {
                 if (s.Equals("Auto", StringComparison.OrdinalIgnoreCase)) return GridLength.Auto;
                 if (s.EndsWith("*")) return new GridLength(s.Length == 1 ? 1 : ParseDouble(s.TrimEnd('*')), GridUnitType.Star);
                 return new GridLength(ParseDouble(s));
             }
-            if (type == typeof(Color)) return Color.Parse(s);
             if (type.IsAssignableFrom(typeof(SolidColorBrush))) return new SolidColorBrush(Color.Parse(s));
             if (type == typeof(Uri)) return new Uri(s, UriKind.RelativeOrAbsolute);
             if (typeof(ImageSource).IsAssignableFrom(type)) return MakeImage(new Uri(s, UriKind.RelativeOrAbsolute), type);
-            if (type == typeof(FontFamily)) return new FontFamily(s);
-            if (type == typeof(FontWeight)) return typeof(FontWeights).GetProperty(s, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase).GetValue(null, null);
-            if (type == typeof(FontStyle)) return typeof(FontStyles).GetProperty(s, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase).GetValue(null, null);
-            if (type == typeof(TimeSpan)) return TimeSpan.Parse(s, inv);
-            if (type == typeof(Duration)) return s == "Automatic" ? Duration.Automatic : new Duration(TimeSpan.Parse(s, inv));
             if (type == typeof(Type)) return el == null ? null : XamlLoader.ResolveTypeName(s, el, null);
-            if (type == typeof(System.Windows.Input.InputScope))
-            {
-                var sc = new System.Windows.Input.InputScope();
-                sc.Names.Add(new System.Windows.Input.InputScopeName((System.Windows.Input.InputScopeNameValue)Enum.Parse(typeof(System.Windows.Input.InputScopeNameValue), s, true)));
-                return sc;
-            }
-            if (type == typeof(PropertyPath)) return new PropertyPath(s);
-            if (type == typeof(System.Windows.Markup.XmlLanguage)) return System.Windows.Markup.XmlLanguage.GetLanguage(s);
-            var conv = TypeDescriptor.GetConverter(type);
-            if (conv != null && conv.CanConvertFrom(typeof(string))) return conv.ConvertFromInvariantString(s);
             throw new FormatException("Cannot turn '" + s + "' into " + type.Name + ".");
         }
 
@@ -179,17 +156,11 @@ namespace System.Windows.Xaml
 
         public static void ApplyThemeStyle(FrameworkElement e, Style style)
         {
-            foreach (var s in Chain(style).Reverse())
-                foreach (var setter in s.Setters.OfType<Setter>())
-                {
-                    var dp = setter.ResolveProperty(e.GetType());
-                    if (dp != null && !e.HasLocalValue(dp)) e.SetValue(dp, setter.Value);
-                }
-        }
-
-        static System.Collections.Generic.IEnumerable<Style> Chain(Style s)
-        {
-            for (; s != null; s = s.BasedOn) yield return s;
+            foreach (var setter in style.Setters.OfType<Setter>())
+            {
+                var dp = setter.ResolveProperty(e.GetType());
+                if (dp != null && !e.HasLocalValue(dp)) e.SetValue(dp, setter.Value);
+            }
         }
     }
 }

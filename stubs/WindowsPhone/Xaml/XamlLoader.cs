@@ -27,12 +27,7 @@ namespace System.Windows.Xaml
         internal const string XNs = "http://schemas.microsoft.com/winfx/2006/xaml";
         static readonly XNamespace xx = XNs;
 
-        static readonly string[] presentationNamespaces =
-        {
-            "System.Windows.Controls", "System.Windows", "System.Windows.Shapes", "System.Windows.Media",
-            "System.Windows.Controls.Primitives", "System.Windows.Media.Animation", "System.Windows.Documents",
-            "System.Windows.Media.Imaging", "System.Windows.Data", "Microsoft.Phone.Controls", "Microsoft.Phone.Shell"
-        };
+        static readonly string[] presentationNamespaces = { "System.Windows.Controls", "System.Windows" };
 
         sealed class Context
         {
@@ -97,15 +92,12 @@ namespace System.Windows.Xaml
         {
             var li = at as IXmlLineInfo;
             string pos = li != null && li.HasLineInfo() ? " [Line: " + li.LineNumber + " Position: " + li.LinePosition + "]" : "";
-            var ex = new XamlParseException((where != null ? where + ": " : "") + message + pos, inner);
-            if (li != null && li.HasLineInfo()) { ex.LineNumber = li.LineNumber; ex.LinePosition = li.LinePosition; }
-            return ex;
+            return new XamlParseException((where != null ? where + ": " : "") + message + pos, inner);
         }
 
         #region Objects
         static object Build(XElement el, Context ctx, object existing, string where)
         {
-            if (el.Name.Namespace == xx) return BuildXType(el);
             var type = ResolveType(el.Name, ctx.Assembly);
             if (type == null) throw Error(el, where, "The type '" + el.Name.LocalName + "' was not found (" + el.Name.NamespaceName + ").");
             object obj = existing;
@@ -137,9 +129,6 @@ namespace System.Windows.Xaml
             ctx.Building.Add(obj);
             try
             {
-                // Resources first, so StaticResource can find them.
-                foreach (var pe in el.Elements().Where(e => e.Name.LocalName.EndsWith(".Resources")))
-                    SetPropertyElement(obj, pe, ctx, where);
                 foreach (var a in el.Attributes()) SetAttribute(obj, a, el, ctx, where);
                 var content = new List<object>();
                 var text = new StringBuilder();
@@ -148,10 +137,7 @@ namespace System.Windows.Xaml
                     var ce = node as XElement;
                     if (ce != null)
                     {
-                        if (ce.Name.LocalName.Contains("."))
-                        {
-                            if (!ce.Name.LocalName.EndsWith(".Resources")) SetPropertyElement(obj, ce, ctx, where);
-                        }
+                        if (ce.Name.LocalName.Contains(".")) SetPropertyElement(obj, ce, ctx, where);
                         else content.Add(Keyed(Build(ce, ctx, null, where), ce));
                     }
                     else if (node is XText) text.Append(((XText)node).Value);
@@ -163,20 +149,10 @@ namespace System.Windows.Xaml
             return obj;
         }
 
-        /// <summary>x:String, x:Double... as values.</summary>
-        static object BuildXType(XElement el)
-        {
-            var t = Type.GetType("System." + el.Name.LocalName);
-            if (t == null) return el.Value;
-            return XamlConvert.FromString(el.Value, t, el);
-        }
-
         sealed class KeyedItem { public object Key; public object Value; }
 
         static object Keyed(object o, XElement el)
         {
-            var k = el.Attribute(xx + "Key") ?? el.Attribute(xx + "Name");
-            if (k != null) return new KeyedItem { Key = k.Value, Value = o };
             var st = o as Style;
             if (st != null && st.TargetType != null) return new KeyedItem { Key = st.TargetType, Value = o };
             return o;
@@ -194,9 +170,8 @@ namespace System.Windows.Xaml
             if (ns == xx)
             {
                 if (name == "Name") SetName(obj, a.Value, ctx);
-                return; // x:Class, x:Key, x:FieldModifier...
+                return; // x:Class, x:FieldModifier
             }
-            if (ns.NamespaceName.StartsWith("http://schemas.openxmlformats.org/markup-compatibility") || ns.NamespaceName.StartsWith("http://schemas.microsoft.com/expression/blend")) return;
             if (name.Contains("."))
             {
                 SetAttached(obj, a, el, ctx, where);
@@ -231,10 +206,10 @@ namespace System.Windows.Xaml
             object value;
             try
             {
-                if (text.StartsWith("{") && !text.StartsWith("{}"))
+                if (text.StartsWith("{"))
                 {
                     var me = MarkupExtension.Parse(text);
-                    value = Evaluate(me, type, el, ctx, at, where);
+                    value = Evaluate(me, type, ctx, at, where);
                     var b = value as Binding;
                     if (b != null)
                     {
@@ -244,7 +219,7 @@ namespace System.Windows.Xaml
                     }
                     if (value == null && me.Name == "StaticResource") return; // a theme resource the stand-in doesn't keep
                 }
-                else value = XamlConvert.FromString(text.StartsWith("{}") ? text.Substring(2) : text, type, el);
+                else value = XamlConvert.FromString(text, type, el);
             }
             catch (XamlParseException) { throw; }
             catch (Exception ex) { throw Error(at, where, "Cannot set " + (pi != null ? pi.Name : dp.ToString()) + " to '" + text + "': " + ex.Message, ex); }
@@ -285,10 +260,10 @@ namespace System.Windows.Xaml
             var valueType = setter != null ? setter.GetParameters()[1].ParameterType : dp.PropertyType;
             string text = a.Value;
             object value;
-            if (text.StartsWith("{") && !text.StartsWith("{}"))
+            if (text.StartsWith("{"))
             {
                 var me = MarkupExtension.Parse(text);
-                value = Evaluate(me, valueType, el, ctx, a, where);
+                value = Evaluate(me, valueType, ctx, a, where);
                 var b = value as Binding;
                 if (b != null)
                 {
@@ -425,7 +400,7 @@ namespace System.Windows.Xaml
         #endregion
 
         #region Markup extensions
-        static object Evaluate(MarkupExtension me, Type target, XElement el, Context ctx, XObject at, string where)
+        static object Evaluate(MarkupExtension me, Type target, Context ctx, XObject at, string where)
         {
             switch (me.Name)
             {
@@ -434,26 +409,11 @@ namespace System.Windows.Xaml
                         var b = new Binding(me.Positional);
                         foreach (var kv in me.Named)
                         {
-                            object v = kv.Value is MarkupExtension ? Evaluate((MarkupExtension)kv.Value, typeof(object), el, ctx, at, where) : kv.Value;
-                            string s = v as string;
                             switch (kv.Key)
                             {
-                                case "Path": b.Path = new PropertyPath(s); break;
-                                case "Mode": b.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), s, true); break;
-                                case "ElementName": b.ElementName = s; break;
-                                case "Converter": b.Converter = v as IValueConverter; break;
-                                case "ConverterParameter": b.ConverterParameter = v; break;
-                                case "ConverterCulture": b.ConverterCulture = new CultureInfo(s); break;
-                                case "Source": b.Source = v; break;
-                                case "RelativeSource": b.RelativeSource = v as RelativeSource; break;
-                                case "StringFormat": b.StringFormat = s; break;
-                                case "FallbackValue": b.FallbackValue = v; break;
-                                case "TargetNullValue": b.TargetNullValue = v; break;
-                                case "UpdateSourceTrigger": b.UpdateSourceTrigger = (UpdateSourceTrigger)Enum.Parse(typeof(UpdateSourceTrigger), s, true); break;
-                                case "ValidatesOnExceptions": b.ValidatesOnExceptions = bool.Parse(s); break;
-                                case "NotifyOnValidationError": b.NotifyOnValidationError = bool.Parse(s); break;
-                                case "ValidatesOnDataErrors": b.ValidatesOnDataErrors = bool.Parse(s); break;
-                                case "ValidatesOnNotifyDataErrors": b.ValidatesOnNotifyDataErrors = bool.Parse(s); break;
+                                case "Path": b.Path = new PropertyPath(kv.Value); break;
+                                case "Mode": b.Mode = (BindingMode)Enum.Parse(typeof(BindingMode), kv.Value, true); break;
+                                case "ElementName": b.ElementName = kv.Value; break;
                                 default: throw Error(at, where, "Unknown Binding property " + kv.Key + ".");
                             }
                         }
@@ -461,26 +421,11 @@ namespace System.Windows.Xaml
                     }
                 case "TemplateBinding":
                     return new Binding(me.Positional) { Source = ctx.TemplatedParent };
-                case "RelativeSource":
-                    return new RelativeSource((RelativeSourceMode)Enum.Parse(typeof(RelativeSourceMode), me.Positional ?? (string)me.Named["Mode"], true));
                 case "StaticResource":
                     {
-                        var key = me.Positional ?? (me.Named.ContainsKey("ResourceKey") ? (string)me.Named["ResourceKey"] : null);
-                        var v = FindResource(key, ctx);
+                        var v = FindResource(me.Positional, ctx);
                         if (v == null) return null;
                         return target == typeof(object) || target.IsInstanceOfType(v) ? v : XamlConvert.Coerce(v, target);
-                    }
-                case "x:Null": case "Null": return null;
-                case "x:Type": case "Type": return ResolveTypeName(me.Positional, el, ctx.Assembly);
-                case "x:Static": case "Static":
-                    {
-                        var i = me.Positional.LastIndexOf('.');
-                        var t = ResolveTypeName(me.Positional.Substring(0, i), el, ctx.Assembly);
-                        var n = me.Positional.Substring(i + 1);
-                        var f = t.GetField(n, BindingFlags.Public | BindingFlags.Static);
-                        if (f != null) return f.GetValue(null);
-                        var p = t.GetProperty(n, BindingFlags.Public | BindingFlags.Static);
-                        return p.GetValue(null, null);
                     }
                 default: throw Error(at, where, "Unknown markup extension {" + me.Name + "}.");
             }
@@ -498,11 +443,6 @@ namespace System.Windows.Xaml
                 else if (o is ResourceDictionary) v = ((ResourceDictionary)o)[key];
                 if (v != null) return v;
             }
-            for (var p = ctx.TemplatedParent as FrameworkElement; p != null; p = p.Parent as FrameworkElement)
-            {
-                var v = p.Resources[key];
-                if (v != null) return v;
-            }
             var app = Application.Current;
             return app == null ? null : app.Resources[key];
         }
@@ -511,57 +451,24 @@ namespace System.Windows.Xaml
         {
             public string Name;
             public string Positional;
-            public readonly Dictionary<string, object> Named = new Dictionary<string, object>();
+            public readonly Dictionary<string, string> Named = new Dictionary<string, string>();
 
-            /// <summary>"{Name positional, Key=Value, Key={Nested ...}}"</summary>
-            public static MarkupExtension Parse(string text)
+            /// <summary>"{Name positional, Key=Value}"</summary>
+            public static MarkupExtension Parse(string s)
             {
-                int pos = 0;
-                return ParseAt(text, ref pos);
-            }
-
-            static MarkupExtension ParseAt(string s, ref int pos)
-            {
-                if (s[pos] != '{') throw new FormatException("Markup extension expected: " + s);
-                pos++;
+                if (!s.EndsWith("}")) throw new FormatException("Unclosed markup extension: " + s);
                 var me = new MarkupExtension();
-                int start = pos;
-                while (pos < s.Length && !char.IsWhiteSpace(s[pos]) && s[pos] != '}') pos++;
-                me.Name = s.Substring(start, pos - start);
-                while (true)
+                var body = s.Substring(1, s.Length - 2).Trim();
+                int sp = body.IndexOf(' ');
+                me.Name = sp < 0 ? body : body.Substring(0, sp);
+                if (sp < 0) return me;
+                foreach (var part in body.Substring(sp + 1).Split(','))
                 {
-                    while (pos < s.Length && (char.IsWhiteSpace(s[pos]) || s[pos] == ',')) pos++;
-                    if (pos >= s.Length) throw new FormatException("Unclosed markup extension: " + s);
-                    if (s[pos] == '}') { pos++; return me; }
-                    string key = null;
-                    object value;
-                    int eq = -1;
-                    for (int i = pos; i < s.Length && s[i] != ',' && s[i] != '}' && s[i] != '{' && s[i] != '\''; i++)
-                        if (s[i] == '=') { eq = i; break; }
-                    if (eq >= 0) { key = s.Substring(pos, eq - pos).Trim(); pos = eq + 1; while (char.IsWhiteSpace(s[pos])) pos++; }
-                    if (s[pos] == '{') value = ParseAt(s, ref pos);
-                    else if (s[pos] == '\'')
-                    {
-                        int end = s.IndexOf('\'', pos + 1);
-                        value = s.Substring(pos + 1, end - pos - 1);
-                        pos = end + 1;
-                    }
-                    else
-                    {
-                        var sb = new StringBuilder();
-                        int depth = 0;
-                        while (pos < s.Length && (depth > 0 || (s[pos] != ',' && s[pos] != '}')))
-                        {
-                            if (s[pos] == '\\' && pos + 1 < s.Length) { sb.Append(s[pos + 1]); pos += 2; continue; }
-                            if (s[pos] == '{') depth++;
-                            if (s[pos] == '}') depth--;
-                            sb.Append(s[pos]); pos++;
-                        }
-                        value = sb.ToString().Trim();
-                    }
-                    if (key == null) me.Positional = value as string;
-                    else me.Named[key] = value;
+                    int eq = part.IndexOf('=');
+                    if (eq < 0) me.Positional = part.Trim();
+                    else me.Named[part.Substring(0, eq).Trim()] = part.Substring(eq + 1).Trim();
                 }
+                return me;
             }
         }
         #endregion
@@ -628,7 +535,7 @@ namespace System.Windows.Xaml
             return null;
         }
 
-        /// <summary>"local:Type" or "Type" as written in an attribute (TargetType, x:Type).</summary>
+        /// <summary>"local:Type" or "Type" as written in an attribute (TargetType).</summary>
         internal static Type ResolveTypeName(string text, XElement el, Assembly context)
         {
             text = text.Trim();
