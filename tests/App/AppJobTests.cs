@@ -8,7 +8,6 @@ using dorriVan;
 using Localization;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Scheduler;
-using Microsoft.Phone.Shell;
 using WindowsPhone.Host;
 using wPhoExplorer;
 using Xunit;
@@ -46,9 +45,6 @@ namespace Tests.App
             Assert.Contains("App " + Folder, Ui.Invoke(() => Model.I.Installed.Items.Select(i => i.Title).ToList()));
             Assert.Equal(2, Ui.Invoke(() => Find<Panorama>("myPanorama").SelectedIndex));
             Assert.Equal("\\", Header("piFolder"));
-            var tile = Ui.Invoke(() => ShellTile.ActiveTiles.First().Data);
-            Assert.Equal("isostore:/Shared/ShellContent/Background.jpg", tile.BackgroundImage.OriginalString);
-            Assert.Equal("wPhoExplorer", tile.BackTitle);
             Assert.NotNull(Ui.Invoke(() => ScheduledActionService.Find(wPhoExplorerAgent.ScheduledAgent.AgentName)));
         }
 

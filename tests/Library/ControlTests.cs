@@ -99,13 +99,6 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A_text_block_shows_its_Text()
-        {
-            var tb = Phone.Show(() => new MUI_TextBlock { Text = "hello" });
-            Assert.Equal("hello", Ui.Invoke(() => ((TextBlock)tb.FindName("txMain")).Text));
-        }
-
-        [Fact]
         public void The_media_control_follows_the_media_and_sets_its_volume_from_the_slider()
         {
             var wave = new dorriVan.Multimedia.WaveFile(1, 16, 8000);

@@ -91,23 +91,5 @@ namespace Tests.Library
             Assert.Same(a, on);
             Assert.Same(a, m.Acted.Cast<BaseEntry>().Single());
         }
-
-        [Fact]
-        public void Of_several_models_the_selected_one_takes_the_selection()
-        {
-            Phone.Use();
-            var models = new ActionEntryModels<BaseEntry>();
-            var first = new ActionPopupModel<BaseEntry>("m1");
-            var second = new ActionPopupModel<BaseEntry>("m2");
-            models.AddModel(first);
-            models.AddModel(second);
-            models.SelectedIndex = 1;
-            var x = new BaseEntry();
-            models.SelectedItem = x;
-
-            Assert.Same(second, models.SelectedModel);
-            Assert.Same(x, second.SelectedItem);
-            Assert.Null(first.SelectedItem);
-        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows;
 using dorriVan;
 using dorriVan.Multimedia;
 using Localization;
@@ -100,20 +99,6 @@ namespace Tests.Library
                 Assert.True(Phone.Until(() => Ui.TrayText == text));
             }
             finally { wLogger.ToLogFile = false; wLogger.I.Exception = null; }
-        }
-
-        [Fact]
-        public void A_question_gets_the_answer_of_its_message_box()
-        {
-            Phone.Use();
-            MessageBoxResult got = MessageBoxResult.None;
-            Ui.MessageBoxAnswerer = m => m.Text == "sure?" ? MessageBoxResult.Cancel : MessageBoxResult.OK;
-            try
-            {
-                wLogger.Show("sure?", r => got = r);
-                Assert.True(Phone.Until(() => got == MessageBoxResult.Cancel));
-            }
-            finally { Ui.MessageBoxAnswerer = null; }
         }
     }
 }

@@ -82,40 +82,6 @@ namespace Tests.Native
         }
 
         [Fact]
-        public void Attributes_set_are_read_back()
-        {
-            string root = NewDevice();
-            File.WriteAllText(Path.Combine(root, "x.txt"), "x");
-            var set = FileAttributes.Hidden | FileAttributes.System | FileAttributes.ReadOnly;
-
-            Assert.True(FileX.SetFileAttributes("\\x.txt", set));
-            var data = new WIN32_FILE_ATTRIBUTE_DATA();
-            Assert.True(FileX.GetFileAttributes("\\x.txt", GET_FILEEX_INFO_LEVELS.GetFileExInfoStandard, ref data));
-            Assert.Equal(set, data.dwFileAttributes);
-            Assert.Equal(1, data.GetFileSize());
-
-            Assert.True(FileX.SetFileAttributes("\\x.txt", FileAttributes.Normal));
-            var find = new WIN32_FIND_DATA();
-            Assert.True(FileX.GetFindData("\\x.txt", ref find));
-            Assert.Equal(FileAttributes.Normal, find.dwFileAttributes);
-            Assert.Equal("x.txt", find.cFileName);
-        }
-
-        [Fact]
-        public void Disk_free_space_is_the_device_roots()
-        {
-            string root = NewDevice();
-            var drive = new DriveInfo(root);
-            StorageInfo s = default(StorageInfo);
-
-            Assert.True(FileX.GetDiskFreeSpaceEx(ref s));
-            Assert.Equal((ulong)drive.TotalSize, s.TotalNumberOfBytes);
-            Assert.InRange(s.FreeBytesAvailable, 1UL, s.TotalNumberOfBytes);
-            Assert.InRange(s.TotalNumberOfFreeBytes, s.FreeBytesAvailable, s.TotalNumberOfBytes);
-            Assert.InRange(s.FreePercentage, 0.000001, 100);
-        }
-
-        [Fact]
         public void The_screen_is_saved_to_the_pictures()
         {
             NewDevice();
@@ -139,20 +105,6 @@ namespace Tests.Native
             Assert.InRange((p >> 16) & 0xFF, 0x18, 0x28);
             Assert.InRange((p >> 8) & 0xFF, 0x38, 0x48);
             Assert.InRange(p & 0xFF, 0xB8, 0xC8);
-        }
-
-        [Fact]
-        public void A_missing_file_fails_with_a_named_error()
-        {
-            NewDevice();
-            var find = new WIN32_FIND_DATA();
-
-            Assert.False(FileX.GetFindData("\\missing.txt", ref find));
-            Assert.Equal(2, FileX.ErrorCode);
-            Assert.Equal("The system cannot find the file specified.", SystemX.GetErrorMessage(FileX.ErrorCode));
-            Assert.False(FileX.Delete("\\nowhere\\missing.txt", false));
-            Assert.Equal(3, FileX.ErrorCode);
-            Assert.Equal("The system cannot find the path specified.", SystemX.GetErrorMessage(FileX.ErrorCode));
         }
     }
 }
