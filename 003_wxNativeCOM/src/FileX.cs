@@ -116,7 +116,6 @@ namespace wxNativeCOM
                 return false;
             storageInfo.FreeBytesAvailable = free;
             storageInfo.TotalNumberOfBytes = total;
-            storageInfo.TotalNumberOfFreeBytes = totalFree;
             return true;
         }
         #endregion

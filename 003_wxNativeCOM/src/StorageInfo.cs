@@ -8,7 +8,6 @@ namespace wxNativeCOM
     {
         public ulong FreeBytesAvailable;
         public ulong TotalNumberOfBytes;
-        public ulong TotalNumberOfFreeBytes;
 
         public double FreePercentage
         {

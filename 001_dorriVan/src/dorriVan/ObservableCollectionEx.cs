@@ -18,12 +18,6 @@ namespace dorriVan
             : base()
         {
         }
-
-        public ObservableCollectionEx(IEnumerable<T> items)
-            : this()
-        {
-            AddRange(items);
-        }
         #endregion
 
         #region AddRange

@@ -1,7 +1,5 @@
-using System;
 using System.Windows;
 using Microsoft.Phone.Controls;
-using dorriVan;
 
 namespace wPhoExplorer
 {
@@ -17,15 +15,8 @@ namespace wPhoExplorer
         #region Construction
         public App()
         {
-            try
-            {
-                RootFrame = new PhoneApplicationFrame();
-                RootVisual = RootFrame;
-            }
-            catch (Exception ex)
-            {
-                wLogger.I.Exception = ex;
-            }
+            RootFrame = new PhoneApplicationFrame();
+            RootVisual = RootFrame;
         }
         #endregion // Construction
     }
