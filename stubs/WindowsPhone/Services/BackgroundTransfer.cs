@@ -12,10 +12,10 @@ using System.Windows;
 
 namespace Microsoft.Phone.BackgroundTransfer
 {
-    public enum TransferStatus { None, Transferring, Waiting, WaitingForWiFi, WaitingForExternalPower, WaitingForExternalPowerDueToBatterySaverMode, WaitingForNonVoiceBlockingNetwork, Paused, Completed, Unknown }
+    public enum TransferStatus { None, Transferring, Waiting, Completed = 8 }
 
     [Flags]
-    public enum TransferPreferences { None = 0, AllowCellular = 1, AllowBattery = 2, AllowCellularAndBattery = 3 }
+    public enum TransferPreferences { None = 0, AllowCellularAndBattery = 3 }
 
     public sealed class BackgroundTransferEventArgs : EventArgs
     {
@@ -23,36 +23,25 @@ namespace Microsoft.Phone.BackgroundTransfer
         public BackgroundTransferRequest Request { get; private set; }
     }
 
-    public sealed class BackgroundTransferRequest : IDisposable
+    public sealed class BackgroundTransferRequest
     {
         internal CancellationTokenSource Cancel;
 
-        public BackgroundTransferRequest(Uri requestUri)
+        public BackgroundTransferRequest(Uri requestUri, Uri downloadLocation)
         {
             if (requestUri == null) throw new ArgumentNullException("requestUri");
             RequestUri = requestUri;
-            RequestId = Guid.NewGuid().ToString();
+            DownloadLocation = downloadLocation;
             Method = "GET";
-            Headers = new Dictionary<string, string>();
-            TransferPreferences = TransferPreferences.None;
             TotalBytesToReceive = -1;
         }
 
-        public BackgroundTransferRequest(Uri requestUri, Uri downloadLocation) : this(requestUri)
-        {
-            DownloadLocation = downloadLocation;
-        }
-
-        public string RequestId { get; private set; }
         public Uri RequestUri { get; private set; }
         public Uri DownloadLocation { get; set; }
         public string Method { get; set; }
-        public IDictionary<string, string> Headers { get; private set; }
-        public string Tag { get; set; }
         public TransferPreferences TransferPreferences { get; set; }
         public TransferStatus TransferStatus { get; internal set; }
         public Exception TransferError { get; internal set; }
-        public long StatusCode { get; internal set; }
         public long BytesReceived { get; internal set; }
         public long TotalBytesToReceive { get; internal set; }
 
@@ -71,8 +60,6 @@ namespace Microsoft.Phone.BackgroundTransfer
         {
             if (h != null) Deployment.Current.Dispatcher.BeginInvoke(() => h(this, new BackgroundTransferEventArgs(this)));
         }
-
-        public void Dispose() { }
     }
 
     public static class BackgroundTransferService
@@ -82,11 +69,6 @@ namespace Microsoft.Phone.BackgroundTransfer
 
         /// <summary>The app's requests, until each is removed (a completed one stays).</summary>
         public static IEnumerable<BackgroundTransferRequest> Requests { get { lock (requests) return requests.ToArray(); } }
-
-        public static BackgroundTransferRequest Find(string requestId)
-        {
-            lock (requests) return requests.Find(r => r.RequestId == requestId);
-        }
 
         public static void Add(BackgroundTransferRequest request)
         {
@@ -123,10 +105,8 @@ namespace Microsoft.Phone.BackgroundTransfer
             {
                 using (var message = new HttpRequestMessage(HttpMethod.Get, request.RequestUri))
                 {
-                    foreach (var h in request.Headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var response = await http.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token))
                     {
-                        request.StatusCode = (long)response.StatusCode;
                         if (!response.IsSuccessStatusCode)
                             throw new HttpRequestException("The server answered " + (int)response.StatusCode + " " + response.ReasonPhrase + ".");
                         request.TotalBytesToReceive = response.Content.Headers.ContentLength ?? -1;

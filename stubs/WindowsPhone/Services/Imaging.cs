@@ -11,7 +11,7 @@ using SkiaSharp;
 namespace System.Windows.Media.Imaging
 {
     [Flags]
-    public enum BitmapCreateOptions { None = 0, DelayCreation = 2, IgnoreImageCache = 8, BackgroundCreation = 16 }
+    public enum BitmapCreateOptions { None = 0, DelayCreation = 2 }
 
     public abstract class BitmapSource : ImageSource
     {
@@ -168,14 +168,6 @@ namespace System.Windows.Media.Imaging
             pixels = new int[pixelWidth * pixelHeight];
         }
 
-        public WriteableBitmap(BitmapSource source)
-        {
-            if (source == null) throw new ArgumentNullException("source");
-            width = source.width;
-            height = source.height;
-            pixels = (int[])source.pixels.Clone();
-        }
-
         public int[] Pixels { get { return pixels; } }
 
         /// <summary>The phone draws the element here; the stand-in draws nothing.</summary>
@@ -209,11 +201,6 @@ namespace System.Windows.Media
     /// <summary>Turns a URI's text into the image source (a BitmapImage) it names.</summary>
     public class ImageSourceConverter : TypeConverter
     {
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
-        {
-            return sourceType == typeof(string) || sourceType == typeof(Uri);
-        }
-
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             var uri = value as Uri ?? new Uri((string)value, UriKind.RelativeOrAbsolute);

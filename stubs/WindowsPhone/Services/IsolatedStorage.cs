@@ -14,7 +14,6 @@ namespace System.IO.IsolatedStorage
 {
     public class IsolatedStorageException : Exception
     {
-        public IsolatedStorageException() { }
         public IsolatedStorageException(string message) : base(message) { }
         public IsolatedStorageException(string message, Exception inner) : base(message, inner) { }
     }
@@ -58,10 +57,6 @@ namespace System.IO.IsolatedStorage
             return full;
         }
 
-        public long AvailableFreeSpace { get { return new DriveInfo(root).AvailableFreeSpace; } }
-
-        public long Quota { get { return new DriveInfo(root).TotalSize; } }
-
         public bool FileExists(string path) { return File.Exists(Map(path)); }
 
         public bool DirectoryExists(string path) { return Directory.Exists(Map(path)); }
@@ -86,26 +81,12 @@ namespace System.IO.IsolatedStorage
             return new IsolatedStorageFileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None, this);
         }
 
-        public IsolatedStorageFileStream OpenFile(string path, FileMode mode)
-        {
-            return new IsolatedStorageFileStream(path, mode, this);
-        }
-
         public IsolatedStorageFileStream OpenFile(string path, FileMode mode, FileAccess access)
         {
             return new IsolatedStorageFileStream(path, mode, access, this);
         }
 
-        public IsolatedStorageFileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share)
-        {
-            return new IsolatedStorageFileStream(path, mode, access, share, this);
-        }
-
-        public string[] GetFileNames() { return Names("*", true); }
-
         public string[] GetFileNames(string searchPattern) { return Names(searchPattern, true); }
-
-        public string[] GetDirectoryNames() { return Names("*", false); }
 
         public string[] GetDirectoryNames(string searchPattern) { return Names(searchPattern, false); }
 
@@ -123,11 +104,6 @@ namespace System.IO.IsolatedStorage
             return found.Select(Path.GetFileName).OrderBy(n => n, StringComparer.OrdinalIgnoreCase).ToArray();
         }
 
-        public void CopyFile(string sourceFileName, string destinationFileName)
-        {
-            CopyFile(sourceFileName, destinationFileName, false);
-        }
-
         public void CopyFile(string sourceFileName, string destinationFileName, bool overwrite)
         {
             try { File.Copy(Map(sourceFileName), Map(destinationFileName), overwrite); }
@@ -138,12 +114,6 @@ namespace System.IO.IsolatedStorage
         {
             try { File.Move(Map(sourceFileName), Map(destinationFileName)); }
             catch (IOException ex) { throw new IsolatedStorageException("Unable to move " + sourceFileName + " to " + destinationFileName, ex); }
-        }
-
-        public void MoveDirectory(string sourceDirectoryName, string destinationDirectoryName)
-        {
-            try { Directory.Move(Map(sourceDirectoryName), Map(destinationDirectoryName)); }
-            catch (IOException ex) { throw new IsolatedStorageException("Unable to move " + sourceDirectoryName + " to " + destinationDirectoryName, ex); }
         }
 
         public DateTimeOffset GetCreationTime(string path) { return new DateTimeOffset(File.GetCreationTime(Map(path))); }
@@ -158,15 +128,6 @@ namespace System.IO.IsolatedStorage
     /// <summary>A file of the store: a FileStream over its mapped path.</summary>
     public class IsolatedStorageFileStream : FileStream
     {
-        public IsolatedStorageFileStream(string path, FileMode mode)
-            : this(path, mode, IsolatedStorageFile.GetUserStoreForApplication()) { }
-
-        public IsolatedStorageFileStream(string path, FileMode mode, FileAccess access)
-            : this(path, mode, access, IsolatedStorageFile.GetUserStoreForApplication()) { }
-
-        public IsolatedStorageFileStream(string path, FileMode mode, FileAccess access, FileShare share)
-            : this(path, mode, access, share, IsolatedStorageFile.GetUserStoreForApplication()) { }
-
         public IsolatedStorageFileStream(string path, FileMode mode, IsolatedStorageFile isf)
             : this(path, mode, mode == FileMode.Append ? FileAccess.Write : FileAccess.ReadWrite, isf) { }
 
@@ -178,7 +139,7 @@ namespace System.IO.IsolatedStorage
     }
 
     /// <summary>The app's settings: kept in memory, written to the store by Save, read back on the next start.</summary>
-    public sealed class IsolatedStorageSettings : IDictionary<string, object>
+    public sealed class IsolatedStorageSettings
     {
         const string FileName = "__ApplicationSettings";
         static IsolatedStorageSettings applicationSettings;
@@ -264,38 +225,5 @@ namespace System.IO.IsolatedStorage
         public void Add(string key, object value) { lock (values) values.Add(key, value); }
 
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
-
-        public bool Remove(string key) { lock (values) return values.Remove(key); }
-
-        public void Clear() { lock (values) values.Clear(); }
-
-        public bool TryGetValue<T>(string key, out T value)
-        {
-            object o;
-            lock (values)
-            {
-                if (values.TryGetValue(key, out o)) { value = (T)o; return true; }
-            }
-            value = default(T);
-            return false;
-        }
-
-        public int Count { get { lock (values) return values.Count; } }
-
-        public ICollection<string> Keys { get { lock (values) return values.Keys.ToList(); } }
-
-        public ICollection<object> Values { get { lock (values) return values.Values.ToList(); } }
-
-        #region IDictionary<string, object>
-        bool IDictionary<string, object>.ContainsKey(string key) { return Contains(key); }
-        bool IDictionary<string, object>.TryGetValue(string key, out object value) { return TryGetValue<object>(key, out value); }
-        void ICollection<KeyValuePair<string, object>>.Add(KeyValuePair<string, object> item) { Add(item.Key, item.Value); }
-        bool ICollection<KeyValuePair<string, object>>.Contains(KeyValuePair<string, object> item) { lock (values) return ((ICollection<KeyValuePair<string, object>>)values).Contains(item); }
-        void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int index) { lock (values) ((ICollection<KeyValuePair<string, object>>)values).CopyTo(array, index); }
-        bool ICollection<KeyValuePair<string, object>>.Remove(KeyValuePair<string, object> item) { lock (values) return ((ICollection<KeyValuePair<string, object>>)values).Remove(item); }
-        bool ICollection<KeyValuePair<string, object>>.IsReadOnly { get { return false; } }
-        IEnumerator<KeyValuePair<string, object>> IEnumerable<KeyValuePair<string, object>>.GetEnumerator() { lock (values) return values.ToList().GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { lock (values) return values.ToList().GetEnumerator(); }
-        #endregion
     }
 }

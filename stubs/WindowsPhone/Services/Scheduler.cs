@@ -1,8 +1,7 @@
 // Stands in for the Windows Phone platform: the phone's scheduler of background agents, a registry of
-// scheduled actions by name. LaunchForTest tells the host which agent the phone would run.
+// scheduled actions by name.
 using System;
 using System.Collections.Generic;
-using WindowsPhone.Host;
 
 namespace Microsoft.Phone.Scheduler
 {
@@ -12,15 +11,9 @@ namespace Microsoft.Phone.Scheduler
         {
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("A scheduled action needs a name.", "name");
             Name = name;
-            BeginTime = DateTime.Now;
-            ExpirationTime = DateTime.Now.AddDays(14);
         }
 
         public string Name { get; private set; }
-        public DateTime BeginTime { get; set; }
-        public DateTime ExpirationTime { get; set; }
-        public bool IsEnabled { get; internal set; }
-        public bool IsScheduled { get; internal set; }
     }
 
     public abstract class ScheduledTask : ScheduledAction
@@ -28,7 +21,6 @@ namespace Microsoft.Phone.Scheduler
         protected ScheduledTask(string name) : base(name) { }
 
         public string Description { get; set; }
-        public DateTime LastScheduledTime { get; internal set; }
     }
 
     public sealed class PeriodicTask : ScheduledTask
@@ -50,8 +42,6 @@ namespace Microsoft.Phone.Scheduler
             {
                 if (actions.ContainsKey(action.Name))
                     throw new InvalidOperationException("A scheduled action named " + action.Name + " already exists.");
-                action.IsEnabled = true;
-                action.IsScheduled = true;
                 actions.Add(action.Name, action);
             }
         }
@@ -68,19 +58,7 @@ namespace Microsoft.Phone.Scheduler
         public static void Remove(string name)
         {
             lock (actions)
-            {
-                ScheduledAction action;
-                if (!actions.TryGetValue(name, out action))
-                    throw new InvalidOperationException("No scheduled action is named " + name + ".");
-                action.IsScheduled = false;
-                actions.Remove(name);
-            }
-        }
-
-        public static void LaunchForTest(string name, TimeSpan delay)
-        {
-            if (Find(name) == null) throw new InvalidOperationException("No scheduled action is named " + name + ".");
-            Device.Tell("Background agent " + name + " runs in " + delay.TotalSeconds + " s");
+                if (!actions.Remove(name)) throw new InvalidOperationException("No scheduled action is named " + name + ".");
         }
     }
 }

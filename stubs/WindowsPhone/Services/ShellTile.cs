@@ -13,26 +13,18 @@ namespace Microsoft.Phone.Shell
     public class StandardTileData : ShellTileData
     {
         public Uri BackgroundImage { get; set; }
-        public int? Count { get; set; }
         public string BackTitle { get; set; }
-        public string BackContent { get; set; }
         public Uri BackBackgroundImage { get; set; }
     }
 
     public sealed class ShellTile
     {
-        static readonly List<ShellTile> tiles = new List<ShellTile> { new ShellTile(new Uri("/", UriKind.Relative)) };
+        static readonly List<ShellTile> tiles = new List<ShellTile> { new ShellTile() };
 
-        ShellTile(Uri navigationUri)
-        {
-            NavigationUri = navigationUri;
-            Data = new StandardTileData();
-        }
+        ShellTile() { Data = new StandardTileData(); }
 
         /// <summary>The app's tiles, its primary tile first.</summary>
         public static IEnumerable<ShellTile> ActiveTiles { get { lock (tiles) return tiles.ToArray(); } }
-
-        public Uri NavigationUri { get; private set; }
 
         /// <summary>What the tile shows now (for the host): the values given to Update, each kept until replaced.</summary>
         public StandardTileData Data { get; private set; }
@@ -45,9 +37,7 @@ namespace Microsoft.Phone.Shell
             var s = data as StandardTileData;
             if (s == null) return;
             if (s.BackgroundImage != null) d.BackgroundImage = s.BackgroundImage;
-            if (s.Count != null) d.Count = s.Count;
             if (s.BackTitle != null) d.BackTitle = s.BackTitle;
-            if (s.BackContent != null) d.BackContent = s.BackContent;
             if (s.BackBackgroundImage != null) d.BackBackgroundImage = s.BackBackgroundImage;
         }
     }

@@ -13,15 +13,12 @@ namespace Microsoft.Phone.Tasks
 
     public class TaskEventArgs : EventArgs
     {
-        public TaskEventArgs() { }
         public TaskEventArgs(TaskResult taskResult) { TaskResult = taskResult; }
         public TaskResult TaskResult { get; set; }
-        public Exception Error { get; set; }
     }
 
     public class PhotoResult : TaskEventArgs
     {
-        public PhotoResult() { }
         public PhotoResult(TaskResult taskResult) : base(taskResult) { }
         public Stream ChosenPhoto { get; internal set; }
         public string OriginalFileName { get; internal set; }
@@ -76,13 +73,6 @@ namespace Microsoft.Phone.Tasks
     public sealed class WebBrowserTask
     {
         public Uri Uri { get; set; }
-
-        [Obsolete("Use Uri.")]
-        public string URL
-        {
-            get { return Uri == null ? null : Uri.OriginalString; }
-            set { Uri = value == null ? null : new Uri(value, UriKind.RelativeOrAbsolute); }
-        }
 
         public void Show()
         {

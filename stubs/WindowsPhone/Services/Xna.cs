@@ -5,7 +5,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -39,10 +38,6 @@ namespace Microsoft.Xna.Framework.Audio
 
         public static Microphone Default { get { return microphone; } }
 
-        public static ReadOnlyCollection<Microphone> All { get { return new ReadOnlyCollection<Microphone>(new[] { microphone }); } }
-
-        public string Name { get { return "Microphone"; } }
-
         /// <summary>16-bit mono PCM at this rate.</summary>
         public int SampleRate { get { return 16000; } }
 
@@ -65,11 +60,6 @@ namespace Microsoft.Xna.Framework.Audio
         public int GetSampleSizeInBytes(TimeSpan duration)
         {
             return (int)(duration.Ticks * SampleRate / TimeSpan.TicksPerSecond) * 2;
-        }
-
-        public TimeSpan GetSampleDuration(int sizeInBytes)
-        {
-            return TimeSpan.FromTicks(sizeInBytes / 2 * TimeSpan.TicksPerSecond / SampleRate);
         }
 
         public void Start()
@@ -130,7 +120,6 @@ namespace Microsoft.Xna.Framework.Audio
             SampleRate = sampleRate;
             Channels = channels;
             State = SoundState.Stopped;
-            Volume = 1f;
         }
 
         /// <summary>For the host: each buffer this instance has played, as it finishes.</summary>
@@ -139,7 +128,6 @@ namespace Microsoft.Xna.Framework.Audio
         public int SampleRate { get; private set; }
         public AudioChannels Channels { get; private set; }
         public SoundState State { get; private set; }
-        public float Volume { get; set; }
         public int PendingBufferCount { get { lock (pending) return pending.Count; } }
 
         /// <summary>Raised on the UI thread when two buffers or fewer are left to play.</summary>
@@ -164,18 +152,6 @@ namespace Microsoft.Xna.Framework.Audio
             }
             PlayNext();
         }
-
-        public void Pause()
-        {
-            lock (pending)
-            {
-                if (State != SoundState.Playing) return;
-                State = SoundState.Paused;
-                StopTimer();
-            }
-        }
-
-        public void Resume() { if (State == SoundState.Paused) Play(); }
 
         public void Stop()
         {
@@ -251,8 +227,6 @@ namespace Microsoft.Xna.Framework.Media
 
         /// <summary>The picture's name, as it was saved (no extension).</summary>
         public string Name { get { return Path.GetFileNameWithoutExtension(file); } }
-
-        public DateTime Date { get { return File.GetLastWriteTime(file); } }
 
         /// <summary>Its phone path (the stand-in's own, for a camera photo's OriginalFileName).</summary>
         internal string PhonePath { get; private set; }
