@@ -282,7 +282,6 @@ namespace System.Windows.Controls
             var o = oldContent as FrameworkElement;
             if (o != null && o.logicalParent == this) o.logicalParent = null;
             Present();
-            OnContentChanged(oldContent, newContent);
         }
 
         internal void Present()
@@ -290,8 +289,6 @@ namespace System.Windows.Controls
             if (presenter != null) presenter.ShowFromOwner();
             else if (!OwnStyleKey) host.Show(Content, ContentTemplate);
         }
-
-        protected virtual void OnContentChanged(object oldContent, object newContent) { }
 
         internal override void TemplateBuilt()
         {

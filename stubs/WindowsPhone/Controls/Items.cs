@@ -329,13 +329,8 @@ namespace System.Windows.Controls.Primitives
             foreach (var o in add) if (!selected.Contains(o)) selected.Add(o);
             if (add.Count == 0 && rem.Count == 0) { Sync(); return; }
             Sync();
-            var e = new SelectionChangedEventArgs(rem, add) { OriginalSource = this };
-            OnSelectionChanged(e);
-        }
-
-        protected virtual void OnSelectionChanged(SelectionChangedEventArgs e)
-        {
-            var h = SelectionChanged; if (h != null) h(this, e);
+            var h = SelectionChanged;
+            if (h != null) h(this, new SelectionChangedEventArgs(rem, add) { OriginalSource = this });
         }
 
         /// <summary>Brings SelectedItem, SelectedIndex, the selected list and the containers in line with the selection.</summary>

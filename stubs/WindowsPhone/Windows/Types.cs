@@ -47,7 +47,6 @@ namespace System.Windows
         public double Value { get; private set; }
         public GridUnitType GridUnitType { get; private set; }
         public static GridLength Auto { get { return new GridLength(1, GridUnitType.Auto); } }
-        public bool IsAbsolute { get { return GridUnitType == GridUnitType.Pixel; } }
     }
 
     public struct Duration

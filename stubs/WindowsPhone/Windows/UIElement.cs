@@ -86,11 +86,6 @@ namespace System.Windows
             var gone = new List<UIElement>();
             Collect(this, gone, false);
             foreach (var e in gone) e.isLoaded = false;
-            foreach (var e in gone)
-            {
-                var f = e as FrameworkElement;
-                if (f != null) f.RaiseUnloaded();
-            }
         }
 
         static void Collect(UIElement e, List<UIElement> list, bool notLoaded)
@@ -219,10 +214,8 @@ namespace System.Windows
         internal DependencyObject TemplatedParent { get { return templatedParent; } }
 
         public event RoutedEventHandler Loaded;
-        public event RoutedEventHandler Unloaded;
 
         internal void RaiseLoaded() { var h = Loaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
-        internal void RaiseUnloaded() { var h = Unloaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
 
         #region Names
         public object FindName(string name)
@@ -277,10 +270,7 @@ namespace System.Windows
                     if (f != null) f.ParentDataContextChanged(e.OldValue);
                 }
             }
-            OnDependencyPropertyChanged(e);
         }
-
-        internal virtual void OnDependencyPropertyChanged(DependencyPropertyChangedEventArgs e) { }
 
         void ParentDataContextChanged(object old)
         {
