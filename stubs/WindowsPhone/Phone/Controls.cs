@@ -37,14 +37,8 @@ namespace Microsoft.Phone.Controls
         internal void CallBackKeyPress(CancelEventArgs e) { OnBackKeyPress(e); }
     }
 
-    /// <summary>Panorama and pivot: their items, the one shown, and SelectionChanged when it changes.</summary>
-    public abstract class TemplatedItemsControl<T> : ItemsControl where T : FrameworkElement, new()
-    {
-        protected override bool IsItemItsOwnContainerOverride(object item) { return item is T; }
-        protected override DependencyObject GetContainerForItemOverride() { return new T(); }
-    }
-
-    public class Panorama : TemplatedItemsControl<PanoramaItem>
+    /// <summary>Its items, the one shown, and SelectionChanged when it changes.</summary>
+    public class Panorama : ItemsControl
     {
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(object), typeof(Panorama), null);
         public static readonly DependencyProperty DefaultItemProperty = DependencyProperty.Register("DefaultItem", typeof(object), typeof(Panorama), new PropertyMetadata(null, (d, e) => ((Panorama)d).Show(e.NewValue, true)));
@@ -57,6 +51,9 @@ namespace Microsoft.Phone.Controls
         public int SelectedIndex { get { return (int)GetValue(SelectedIndexProperty); } }
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        protected override bool IsItemItsOwnContainerOverride(object item) { return item is PanoramaItem; }
+        protected override DependencyObject GetContainerForItemOverride() { return new PanoramaItem(); }
 
         internal override void ContainersChanged()
         {
