@@ -138,7 +138,7 @@ namespace System.Windows.Xaml
                     if (ce != null)
                     {
                         if (ce.Name.LocalName.Contains(".")) SetPropertyElement(obj, ce, ctx, where);
-                        else content.Add(Keyed(Build(ce, ctx, null, where), ce));
+                        else content.Add(Keyed(Build(ce, ctx, null, where)));
                     }
                     else if (node is XText) text.Append(((XText)node).Value);
                 }
@@ -151,7 +151,7 @@ namespace System.Windows.Xaml
 
         sealed class KeyedItem { public object Key; public object Value; }
 
-        static object Keyed(object o, XElement el)
+        static object Keyed(object o)
         {
             var st = o as Style;
             if (st != null && st.TargetType != null) return new KeyedItem { Key = st.TargetType, Value = o };
@@ -327,7 +327,7 @@ namespace System.Windows.Xaml
                 if (dp == null) throw Error(pe, where, "Unknown property element " + pe.Name.LocalName + ".");
             }
             var ptype = pi != null ? pi.PropertyType : dp.PropertyType;
-            var children = pe.Elements().Select(c => Keyed(Build(c, ctx, null, where), c)).ToList();
+            var children = pe.Elements().Select(c => Keyed(Build(c, ctx, null, where))).ToList();
             if (children.Count == 0)
             {
                 var text = pe.Value.Trim();
