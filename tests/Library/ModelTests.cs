@@ -54,6 +54,21 @@ namespace Tests.Library
             again.Load();
             Assert.True(Phone.Until(() => loaded == 2));
             Assert.Single(again.Items);
+
+            var failing = new Failing();
+            failing.Load(true);
+            failing.Load(true);
+            Assert.Equal(enDataState.Loaded, failing.DataState);
+        }
+
+        class Failing : ActionEntryModel<BaseEntry>
+        {
+            bool failed;
+            protected override void Read(ref IList<BaseEntry> items, Action asyncReadResult)
+            {
+                if (!failed) { failed = true; throw new InvalidOperationException("unreadable"); }
+                base.Read(ref items, asyncReadResult);
+            }
         }
 
         class Menu : ActionPopupModel<BaseEntry>
@@ -90,6 +105,10 @@ namespace Tests.Library
             Assert.Equal(enDetailDialog.Edit, done);
             Assert.Same(a, on);
             Assert.Same(a, m.Acted.Cast<BaseEntry>().Single());
+
+            m.SelectedItem = null;
+            Ui.Invoke(() => m.ShowPopup(new List<BaseEntry>()));
+            Assert.Empty(Ui.OpenPopups.Select(p => p.Child).OfType<dradaRex.PopupMenu>());
         }
     }
 }

@@ -93,9 +93,8 @@ namespace dorriVan
         {
             // Without an explicit list, the entries marked IsSelected are used.
             if (items == null) items = GetSelectedItems();
-            InitPopupMenu(items, true);
-            // An empty menu shows nothing, so no action runs.
-            if (PopupMenuItems.Count > 0)
+            // A menu that can't be made, or an empty one, shows nothing, so no action runs.
+            if (InitPopupMenu(items, true) && PopupMenuItems.Count > 0)
             {
                 wPopupMenu.Show(PopupMenuItems, new PopupCompletedHandler(ea =>
                 {

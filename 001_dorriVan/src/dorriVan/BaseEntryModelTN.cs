@@ -303,6 +303,7 @@ namespace dorriVan
             }
             catch (Exception ex)
             {
+                DataState = enDataState.None;
                 wLogger.I.Exception = ex;
             }
 
@@ -382,7 +383,7 @@ namespace dorriVan
 
         public T GetSelectedClone()
         {
-            return Clone(SelectedItem);
+            return SelectedItem == null ? default(T) : Clone(SelectedItem);
         }
 
 
