@@ -14,8 +14,8 @@ namespace Tests.Library
     public class WebWorkerTests
     {
         /// <summary>A one-request HTTP server on 127.0.0.1: the status and body given; stall keeps the
-        /// connection open after the first bytes of a longer body.</summary>
-        static string Serve(int status, byte[] body, bool stall = false)
+        /// connection open after the first bytes of a longer body; unsized sends no Content-Length.</summary>
+        static string Serve(int status, byte[] body, bool stall = false, bool unsized = false)
         {
             var server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
@@ -26,7 +26,7 @@ namespace Tests.Library
                     var net = c.GetStream();
                     var head = new StringBuilder();
                     while (!head.ToString().EndsWith("\r\n\r\n")) head.Append((char)net.ReadByte());
-                    var h = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " X\r\nContent-Length: " + (stall ? 1000000 : body.Length) + "\r\nConnection: close\r\n\r\n");
+                    var h = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " X\r\n" + (unsized ? "" : "Content-Length: " + (stall ? 1000000 : body.Length) + "\r\n") + "Connection: close\r\n\r\n");
                     net.Write(h, 0, h.Length);
                     net.Write(body, 0, body.Length);
                     if (stall) Thread.Sleep(15000);
@@ -58,6 +58,13 @@ namespace Tests.Library
             Assert.Equal(enActionState.Done, w.State);
             Assert.StartsWith("dl/", entry.FileName.Replace('\\', '/'));
             Assert.Equal("xap bytes", Storage.I.GetTextFromFile(entry.FileName));
+
+            int least = 0;
+            entry = Download(Serve(200, body, unsized: true), out w, out done);
+            w.ActionProgress += (s, e) => least = Math.Min(least, e.EventArgs.Percentage);
+            Assert.True(done.Wait(15000));
+            Assert.Equal(enActionState.Done, w.State);
+            Assert.Equal(0, least);
         }
 
         [Fact]

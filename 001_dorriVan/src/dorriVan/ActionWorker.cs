@@ -64,8 +64,7 @@ namespace dorriVan
                     else
                     {
                         aEntry.EventArgs.StateInfo = Localization.wAppResources.Finished;
-                        System.Threading.Thread.Sleep(500);
-                        aEntry.EventArgs.Percentage = -1;
+                        Helper.BeginBackground(() => System.Threading.Thread.Sleep(500), () => aEntry.EventArgs.Percentage = -1);
                     }
                     if (ActionCompleted != null)
                     {

@@ -36,8 +36,11 @@ namespace dorriVan
             SetFileName(actionEntry.Url);
             downloadFile = Path.GetFileName(actionEntry.FileName);
             webRequest = GetWebRequest(actionEntry.Url); //create request
-            webRequest.TransferProgressChanged += new EventHandler<BackgroundTransferEventArgs>(webRequest_TransferProgressChanged);
-            webRequest.TransferStatusChanged += new EventHandler<BackgroundTransferEventArgs>(webRequest_TransferStatusChanged);
+            if (webRequest != null)
+            {
+                webRequest.TransferProgressChanged += new EventHandler<BackgroundTransferEventArgs>(webRequest_TransferProgressChanged);
+                webRequest.TransferStatusChanged += new EventHandler<BackgroundTransferEventArgs>(webRequest_TransferStatusChanged);
+            }
         }
 
         private BackgroundTransferRequest GetWebRequest(string url)
@@ -164,7 +167,7 @@ namespace dorriVan
                     }
                     else
                     {
-                        int percentComplete = Convert.ToInt32((e.Request.BytesReceived / ( e.Request.TotalBytesToReceive / 100f)));
+                        int percentComplete = e.Request.TotalBytesToReceive > 0 ? Convert.ToInt32((e.Request.BytesReceived / ( e.Request.TotalBytesToReceive / 100f))) : 0;
                         int progressPercentage = Convert.ToInt32((EndPercentage - StartPercentage) / 100.0 * percentComplete);
                         OnActionProgress(progressPercentage, string.Format("Downloading {0}%", (progressPercentage).ToString()));
                     }
@@ -274,6 +277,8 @@ namespace dorriVan
         {
             if (webRequest != null)
             {
+                webRequest.TransferProgressChanged -= webRequest_TransferProgressChanged;
+                webRequest.TransferStatusChanged -= webRequest_TransferStatusChanged;
                 webRequest = null;
             }
         }
