@@ -26,7 +26,7 @@ namespace dorriVan
         {
             // The front always uses Background.png with 28-point text, and the back uses 20-point
             // text, falling back to Background.png when no back image is given.
-            SetTile("Background.png", txInfo, 28, backTitle, backContent, 20, backBackgroundImage == null ? "Background.png" : backBackgroundImage);
+            SetTile("Background.png", txInfo, 28, backTitle, backContent, 20, backBackgroundImage == null ? "Background.png" : backBackgroundImage, title);
             if (bgAgentName != null)
             {
                 // ScheduledActionService.Add refuses a name that is already scheduled, so any
@@ -40,7 +40,7 @@ namespace dorriVan
                 ScheduledActionService.Add(task);
             }
         }
-        public static void SetTile(string imageFile, string frontInfo, int frontInfoSize, string backTitle, string backInfo, int backInfoSize, string backImageFile)
+        public static void SetTile(string imageFile, string frontInfo, int frontInfoSize, string backTitle, string backInfo, int backInfoSize, string backImageFile, string title = null)
         {
             Uri fuiri = null;
             Uri buiri = null;
@@ -58,6 +58,7 @@ namespace dorriVan
                     {
                         var tileData = new StandardTileData
                         {
+							Title = title,
 							BackgroundImage = fuiri,
 							BackTitle = backTitle,
 							BackBackgroundImage = buiri

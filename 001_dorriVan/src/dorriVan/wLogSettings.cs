@@ -36,8 +36,9 @@ namespace dorriVan
             }
             catch (Exception ex)
             {
-                wLogger.I.Exception = ex;
-                return null;
+                // At the logger's first use its singleton isn't set yet; an unreadable file gives the defaults.
+                if (wLogger.I != null) wLogger.I.Exception = ex;
+                return new wLogSettings { FileName = fileName };
             }
         }
 

@@ -218,7 +218,8 @@ namespace dorriVan
                                             }, 
                                             () =>
                                             {
-                                                if (hideAfterDelay)
+                                                // A later notification is hidden by its own delay.
+                                                if (hideAfterDelay && SystemTray.ProgressIndicator != null && SystemTray.ProgressIndicator.Text == info)
                                                     NotifyHide();
                                             });
 

@@ -53,6 +53,8 @@ namespace wUriHelper
         {
             dpTimer.Stop();
             microphone.BufferReady -= new EventHandler<EventArgs>(OnMicrophoneBufferReady);
+            player.BufferNeeded -= new EventHandler<EventArgs>(player_BufferNeeded);
+            player.Dispose();
         }
         #endregion Contructor
 
