@@ -19,6 +19,8 @@ namespace Tests.Library
         public void A_number_box_takes_a_typed_number_as_its_Value_and_refuses_other_keys()
         {
             var box = Phone.Show(() => new wNumTextBox());
+            Assert.Equal("0.00", Ui.Invoke(() => box.Text));
+            Assert.Equal(0.0, Ui.Invoke(() => box.Value));
             Touch.SetText(box, "12.5x");
             Assert.Equal("12.5", Ui.Invoke(() => box.Text));
             Assert.Equal(12.5, Ui.Invoke(() => box.Value));

@@ -269,7 +269,7 @@ namespace dorriVan
         /// always holds the last value that went through the dependency property.
         /// </summary>
         public double val = double.NaN;
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value" , typeof(double) , typeof(wNumTextBox) , new PropertyMetadata(new PropertyChangedCallback(wNumTextBox.OnValueChanged)));
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value" , typeof(double) , typeof(wNumTextBox) , new PropertyMetadata(double.NaN , new PropertyChangedCallback(wNumTextBox.OnValueChanged)));
         /// <summary>
         /// Static, so all wNumTextBox instances share one flag. It is false only between
         /// RefreshValue(false) and the value callback that follows, and it keeps that callback from
