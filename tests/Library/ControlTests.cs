@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -43,13 +44,22 @@ namespace Tests.Library
         [Fact]
         public void A_time_box_overwrites_the_digit_at_the_caret_and_refuses_a_wrong_time()
         {
-            var box = Phone.Show(() => new wTimeTextBox { Value = new TimeSpan(12, 30, 0) });
+            var dot = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            dot.DateTimeFormat.TimeSeparator = ".";
+            var box = Phone.Show(() =>
+            {
+                var was = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = dot;
+                try { return new wTimeTextBox { Value = new TimeSpan(12, 30, 0) }; }
+                finally { CultureInfo.CurrentCulture = was; }
+            });
             Assert.Equal("12:30", Ui.Invoke(() => box.Text));
             Caret(box, 0);
             Touch.Type(box, "3");
             Assert.Equal("12:30", Ui.Invoke(() => box.Text));
             Touch.Type(box, "09");
             Assert.Equal(new TimeSpan(9, 30, 0), Ui.Invoke(() => box.Value));
+            Assert.Equal(new TimeSpan(9, 30, 0), Ui.Invoke(() => box.GetValue(wTimeTextBox.ValueProperty)));
         }
 
         [Fact]

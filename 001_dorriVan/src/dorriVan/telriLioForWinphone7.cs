@@ -517,7 +517,8 @@ namespace dorriVan
         /// caret at 0, typing '0' gives "012:30", and time becomes "02:30". That matches, so the
         /// text becomes "02:30" and the caret moves to 1. A candidate that fails restores the saved
         /// text. This override runs before wTextBox.OnKeyUp, which checks the final text against
-        /// the same mask again.
+        /// the same mask again. The time of the final text then goes to the Value property, so its
+        /// binding source follows the edit.
         /// </summary>
         protected override void OnKeyUp( KeyEventArgs e )
         {
@@ -552,6 +553,14 @@ namespace dorriVan
                 base.SelectionStart = (this.pSel < (base.Text.Length - 1)) ? (this.pSel + 1) : base.Text.Length;
             }
             base.OnKeyUp(e);
+            try
+            {
+                base.SetValue(ValueProperty , this.Value);
+            }
+            catch ( Exception exception )
+            {
+                wLogger.I.Exception = exception;
+            }
         }
 
         /// <summary>
@@ -581,7 +590,7 @@ namespace dorriVan
         {
             if (args.OldValue != args.NewValue)
             {
-                (obj as wTimeTextBox).Text = new DateTime(((TimeSpan) args.NewValue).Ticks).ToString(tsMask);
+                (obj as wTimeTextBox).Text = new DateTime(((TimeSpan) args.NewValue).Ticks).ToString(tsMask , CultureInfo.InvariantCulture);
             }
         }
     }
