@@ -124,6 +124,13 @@ namespace Tests.Library
             page.SetSelectedPanoramaIndex(1);
             Assert.True(Phone.Until(() => Ui.Invoke(() => page.SelectedPanoramaIndex) == 1));
             Assert.Same(pan.Items[2], Ui.Invoke(() => pan.DefaultItem));
+            page.SetSelectedPanoramaIndex(1);
+            Ui.Settle();
+            Ui.Invoke(() => page.SelectedPanoramaIndex = 0);
+            Assert.Same(pan.Items[0], Ui.Invoke(() => pan.DefaultItem));
+
+            Ui.Invoke(() => { page.AddAppBarIconButton("b", delegate { }, "/b.png"); page.AddAppBarIconButton("a", delegate { }, "/a.png", true); });
+            Assert.Equal(new[] { "a", "b" }, Touch.AppBarItems().Take(2).Select(i => i.Text));
 
             Ui.Invoke(() => page.SetAppBarMenuItems(wAppResources.About, "Info"));
             Touch.ClickAppBar("Info");

@@ -38,7 +38,7 @@ namespace dorriVan
     /// <summary>
     /// Static, so it is shared by all wPageMain instances. SetSelectedPanoramaIndex clears it so
     /// that the next change callback leaves the panorama alone, and the callback's finally block
-    /// sets it back to true.
+    /// sets it back to true (SetSelectedPanoramaIndex does too, for a value that did not change).
     /// </summary>
     private static bool setDefaultItem = true;
     /// <summary>
@@ -100,7 +100,7 @@ namespace dorriVan
     public void SetSelectedPanoramaIndex(int value)
     {
       wPageMain.setDefaultItem = false;
-      Helper.Invoke(new Action(delegate { this.SelectedPanoramaIndex = value; }), true, null);
+      Helper.Invoke(new Action(delegate { this.SelectedPanoramaIndex = value; wPageMain.setDefaultItem = true; }), true, null);
     }
 
     #endregion // SelectedPanoramaIndex DependecyProperty Database

@@ -81,7 +81,7 @@ namespace dorriVan
             tmpIconButton.Click += new EventHandler(clickEvent);
             
             if (asFirst) {
-                base.ApplicationBar.Buttons.Insert(1,tmpIconButton);
+                base.ApplicationBar.Buttons.Insert(0,tmpIconButton);
             }
             else {
                 base.ApplicationBar.Buttons.Add(tmpIconButton);
