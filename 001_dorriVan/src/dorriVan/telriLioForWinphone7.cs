@@ -848,7 +848,7 @@ namespace dorriVan.Multimedia
 
         public void Read( string file )
         {
-            using ( FileStream stream = new FileStream(file , FileMode.Open) )
+            using ( FileStream stream = new FileStream(file , FileMode.Open , FileAccess.Read) )
             {
                 this.Read(stream);
             }

@@ -31,7 +31,7 @@ namespace dorriVan
 						NavigationService.Navigated += eh;
 						// A viewName of "Main" with a paramString of "id=5" gives the relative Uri
 						// /Main.xaml?id=5.
-						NavigationService.Navigate(new Uri(string.Format("/{0}.xaml?" + paramString, viewName), UriKind.Relative)); 
+						NavigationService.Navigate(new Uri(string.Format("/{0}.xaml?{1}", viewName, paramString), UriKind.Relative)); 
 					}
 						catch (Exception ex) { wLogger.Notify(ex.Message); }
                 });

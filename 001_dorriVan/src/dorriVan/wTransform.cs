@@ -33,7 +33,7 @@ namespace dorriVan
         None = 0,
         Create = 1,
         AddToGroup = 2,
-        CombineIntoGroup = 3,
+        CombineIntoGroup = 8,
         IgnoreIdentityMatrix = 4,
         CreateOrAddAndIgnoreMatrix = 7
     }

@@ -1,5 +1,5 @@
 /*
- * Shows the About page. The static Show puts the title, the version label and the calling
+ * Shows the About page. The static Show puts the title, the version label and the application
  * assembly's build version into the navigation URI, and stores the other localized labels in the
  * static qString dictionary. OnNavigatedTo reads both back, so Show must run first; a missing
  * query key or label throws KeyNotFoundException. The page also shows text from the bundled
@@ -41,8 +41,8 @@ namespace dradaRex
                 Stream myFileStream = sri.Stream;
                 if (myFileStream.CanRead)
                 {
-                    StreamReader reader = new StreamReader(myFileStream);
-                    return reader.ReadToEnd();
+                    using (StreamReader reader = new StreamReader(myFileStream))
+                        return reader.ReadToEnd();
                 }
             }
             return String.Empty;
@@ -114,9 +114,8 @@ namespace dradaRex
                     qString.Add("forNewsCheck", forNewsCheck);
                 }
                 #endregion
-                // The build version comes from the assembly that Assembly.GetCallingAssembly
-                // reports, not from the manifest.
-                AssemblyName assemblyName = new AssemblyName(Assembly.GetCallingAssembly().FullName);
+                // The build version comes from the application's assembly, not from the manifest.
+                AssemblyName assemblyName = new AssemblyName(Application.Current.GetType().Assembly.FullName);
                 String buildVersion = assemblyName.Version.ToString();
                 mainPage.NavigationService.Navigate(new Uri("/dradaRex;component/Pages/pgAbout.xaml?ver=" + buildVersion + "&about=" + about + "&version=" + version, UriKind.RelativeOrAbsolute));
             }
