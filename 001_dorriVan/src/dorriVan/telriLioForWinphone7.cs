@@ -269,7 +269,7 @@ namespace dorriVan
         /// always holds the last value that went through the dependency property.
         /// </summary>
         public double val = double.NaN;
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value" , typeof(double) , typeof(wNumTextBox) , new PropertyMetadata(new PropertyChangedCallback(wNumTextBox.OnValueChanged)));
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value" , typeof(double) , typeof(wNumTextBox) , new PropertyMetadata(double.NaN , new PropertyChangedCallback(wNumTextBox.OnValueChanged)));
         /// <summary>
         /// Static, so all wNumTextBox instances share one flag. It is false only between
         /// RefreshValue(false) and the value callback that follows, and it keeps that callback from
@@ -517,7 +517,8 @@ namespace dorriVan
         /// caret at 0, typing '0' gives "012:30", and time becomes "02:30". That matches, so the
         /// text becomes "02:30" and the caret moves to 1. A candidate that fails restores the saved
         /// text. This override runs before wTextBox.OnKeyUp, which checks the final text against
-        /// the same mask again.
+        /// the same mask again. The time of the final text then goes to the Value property, so its
+        /// binding source follows the edit.
         /// </summary>
         protected override void OnKeyUp( KeyEventArgs e )
         {
@@ -552,6 +553,14 @@ namespace dorriVan
                 base.SelectionStart = (this.pSel < (base.Text.Length - 1)) ? (this.pSel + 1) : base.Text.Length;
             }
             base.OnKeyUp(e);
+            try
+            {
+                base.SetValue(ValueProperty , this.Value);
+            }
+            catch ( Exception exception )
+            {
+                wLogger.I.Exception = exception;
+            }
         }
 
         /// <summary>
@@ -581,7 +590,7 @@ namespace dorriVan
         {
             if (args.OldValue != args.NewValue)
             {
-                (obj as wTimeTextBox).Text = new DateTime(((TimeSpan) args.NewValue).Ticks).ToString(tsMask);
+                (obj as wTimeTextBox).Text = new DateTime(((TimeSpan) args.NewValue).Ticks).ToString(tsMask , CultureInfo.InvariantCulture);
             }
         }
     }
@@ -839,7 +848,7 @@ namespace dorriVan.Multimedia
 
         public void Read( string file )
         {
-            using ( FileStream stream = new FileStream(file , FileMode.Open) )
+            using ( FileStream stream = new FileStream(file , FileMode.Open , FileAccess.Read) )
             {
                 this.Read(stream);
             }
