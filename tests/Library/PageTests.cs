@@ -149,6 +149,11 @@ namespace Tests.Library
             Shown<dradaRex.Controls.pgPhotoViewer>();
             Assert.Equal(3, Storage.I.GetFileSize("wPhotoVierTmp.jpg"));
             Assert.True(Phone.Until(() => Ui.Invoke(() => Ui.Find<WebBrowser>("webBrowser").Source) != null));
+            Ui.Invoke(() => Ui.Frame.Navigate(new Uri("/tests;component/Library/MainLikePage.xaml", UriKind.Relative)));
+            Ui.WaitIdle();
+            Touch.Back();
+            Shown<dradaRex.Controls.pgPhotoViewer>();
+            Assert.True(Storage.I.FileExist("wPhotoVierTmp.jpg"));
             Touch.Back();
             Assert.False(Storage.I.FileExist("wPhotoVierTmp.jpg"));
         }

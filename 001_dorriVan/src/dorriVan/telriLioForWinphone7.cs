@@ -289,7 +289,7 @@ namespace dorriVan
         public wNumTextBox()
         {
             base.InputScope = new InputScope();
-            base.InputScope.Names.Add( new InputScopeName { NameValue = InputScopeNameValue.TimeHour } );
+            base.InputScope.Names.Add( new InputScopeName { NameValue = InputScopeNameValue.Number } );
             this.Type = wNumTextBoxEnum.Double;
             base.LostFocus += new RoutedEventHandler(this.wNumTextBox_LostFocus);
             base.TextChanged += new TextChangedEventHandler(this.wNumTextBox_TextChanged);

@@ -15,7 +15,11 @@ namespace System.Windows.Navigation
 {
     public enum NavigationMode { New = 0, Back = 1 }
 
-    public class NavigationEventArgs : EventArgs { }
+    public class NavigationEventArgs : EventArgs
+    {
+        internal NavigationEventArgs(NavigationMode mode) { NavigationMode = mode; }
+        public NavigationMode NavigationMode { get; private set; }
+    }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
 
@@ -126,7 +130,7 @@ namespace System.Windows.Controls
             page.uri = uri;
             currentSource = uri;
             Content = page;
-            var args = new NavigationEventArgs();
+            var args = new NavigationEventArgs(mode);
             if (old != null) old.CallNavigatedFrom(args);
             var h = Navigated;
             if (h != null) h(this, args);
@@ -178,7 +182,7 @@ namespace System.Windows.Controls
             if (CanGoBack) NavigateNow(backStack[backStack.Count - 1].Source, NavigationMode.Back);
             else
             {
-                if (page != null) page.CallNavigatedFrom(new NavigationEventArgs());
+                if (page != null) page.CallNavigatedFrom(new NavigationEventArgs(NavigationMode.Back));
                 WindowsPhone.Host.Ui.RaiseAppClosed();
             }
         }

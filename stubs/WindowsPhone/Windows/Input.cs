@@ -45,7 +45,7 @@ namespace System.Windows.Input
         public bool Handled { get { return handled; } set { handled = value; } }
     }
 
-    public enum InputScopeNameValue { TimeHour = 22 }
+    public enum InputScopeNameValue { TimeHour = 22, Number = 29 }
 
     public sealed class InputScopeName
     {

@@ -40,7 +40,8 @@ namespace dradaRex.Controls
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
-            dorriVan.Storage.I.DeleteFile(cTmpImage);
+            // Kept while the viewer stays on the back stack, to be shown again on return.
+            if (e.NavigationMode == NavigationMode.Back) dorriVan.Storage.I.DeleteFile(cTmpImage);
         }
         #endregion
 
