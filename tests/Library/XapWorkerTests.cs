@@ -13,12 +13,16 @@ namespace Tests.Library
     [Collection("phone")]
     public class XapWorkerTests
     {
-        static MemoryStream Xap(Guid app, string title)
+        static MemoryStream Xap(Guid app, string title, int size = 0)
         {
             var ms = new MemoryStream();
             using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            using (var w = new StreamWriter(zip.CreateEntry("WMAppManifest.xml").Open()))
-                w.Write("<Deployment><App ProductID=\"{" + app + "}\" Title=\"" + title + "\" /></Deployment>");
+            {
+                using (var w = new StreamWriter(zip.CreateEntry("WMAppManifest.xml").Open()))
+                    w.Write("<Deployment><App ProductID=\"{" + app + "}\" Title=\"" + title + "\" /></Deployment>");
+                using (var d = zip.CreateEntry("data.bin").Open())
+                    d.Write(new byte[size], 0, size);
+            }
             return ms;
         }
 
@@ -66,12 +70,18 @@ namespace Tests.Library
                 Run(entry, XapWorker.Uninstall);
                 Assert.Null(TitleOf(app));
                 Assert.False(entry.Installed);
+
+                // A fresh install that ends while the UI thread is busy stays marked installed (its check ran before the end).
+                Storage.I.CreateFile(file, Xap(app, "Demo", 20000000));
+                Ui.Invoke(() => { XapWorker.Install(entry); Phone.Until(() => entry.Installed); });
+                Assert.True(Ui.WaitIdle() && entry.Installed);
+                Run(entry, XapWorker.Uninstall);
             }
             finally { Device.Told -= tell; Device.ProductId = null; }
         }
 
         [Fact]
-        public void Uninstalling_an_app_not_installed_ends_with_a_problem()
+        public void Uninstalling_an_app_not_installed_or_installing_a_missing_xap_ends_with_a_problem()
         {
             var app = Guid.NewGuid();
             string file = Phone.NewFolder() + "/other.xap";
@@ -81,6 +91,8 @@ namespace Tests.Library
                 Storage.I.CreateFile(file, Xap(app, "Other"));
                 var entry = new XapEntry { Title = "Other", FileName = file, Guid = app };
                 Assert.Contains(Localization.wAppResources.Problem, Run(entry, XapWorker.Uninstall));
+                entry.FileName = Phone.NewFolder() + "/none.xap";
+                Assert.Contains(Localization.wAppResources.Problem, Run(entry, XapWorker.Install));
             }
             finally { Device.ProductId = null; }
         }

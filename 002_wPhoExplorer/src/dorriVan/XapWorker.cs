@@ -138,7 +138,10 @@ namespace dorriVan
                     asyncWrite.Start(ctx);
                 }
                 else
+                {
                     wLogger.Notify("Valid context = " + ctx.IsValidContext().ToString(), false, true);
+                    OnActionError(new Exception(base.DefaultAction + " " + wAppResources.Problem));
+                }
             }
             catch (Exception ex)
             {
