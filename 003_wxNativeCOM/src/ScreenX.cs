@@ -18,6 +18,7 @@ namespace wxNativeCOM
                     int z = bufferBytes[x++];
                     z |= bufferBytes[x++] << 8;
                     z |= bufferBytes[x++] << 16;
+                    z |= 0xFF << 24;
                     bitmap.Pixels[i] = z;
         		}
         			
@@ -29,13 +30,13 @@ namespace wxNativeCOM
         	}
         }
         
-        public static System.IO.Stream GetCapturedStream(int width = 480, int height = 800)
+        public static System.IO.Stream GetCapturedStream(int width = 480, int height = 800, int quality = 100)
         {
             try
             {
                 var buffer = new System.IO.MemoryStream();
                 var bitmap = ScreenX.GetCapturedWritableBitmap(width, height);
-                bitmap.SaveJpeg(buffer, width, height, 0, 100);
+                bitmap.SaveJpeg(buffer, width, height, 0, quality);
                 return buffer;
             }
             catch (Exception ex)
@@ -51,7 +52,7 @@ namespace wxNativeCOM
         		try
         		{
         		    var bitmap = ScreenX.GetCapturedWritableBitmap(width, height); 
-        		    using(System.IO.Stream fileStream = ScreenX.GetCapturedStream(width, height))
+        		    using(System.IO.Stream fileStream = ScreenX.GetCapturedStream(width, height, quality))
         		    {
         		        var x = fileStream.Position;
         		        fileStream.Seek(0, System.IO.SeekOrigin.Begin);

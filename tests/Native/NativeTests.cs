@@ -88,6 +88,7 @@ namespace Tests.Native
             Display.Pixels = Enumerable.Repeat(unchecked((int)0xFF2040C0), Display.Width * Display.Height).ToArray();
             try
             {
+                Assert.Equal(unchecked((int)0xFF2040C0), ScreenX.GetCapturedWritableBitmap().Pixels[0]);
                 ScreenX.SaveScreenToPictures();
                 Assert.True(Ui.WaitIdle());
             }
