@@ -308,6 +308,11 @@ namespace Tests.App
 
             Menu(wAppResources.About);
             Assert.IsType<dradaRex.pgAbout>(Ui.Page);
+
+            // The app's own about page sends to a plain address.
+            Settle(() => Ui.Invoke(() => Ui.Frame.Navigate(new Uri("/View/pgAbout.xaml", UriKind.Relative))));
+            Settle(() => Touch.Tap(Find<UIElement>("btSend")));
+            Assert.StartsWith("Email draft: To feedback@example.com,", Told.Last());
         }
 
         [Fact]

@@ -33,9 +33,8 @@ namespace wPhoExplorer.View
                 Stream stream = sri.Stream;
                 if (stream.CanRead)
                 {
-                    StreamReader reader = new StreamReader(stream);
-
-                    return reader.ReadToEnd();
+                    using (StreamReader reader = new StreamReader(stream))
+                        return reader.ReadToEnd();
                 }
             }
             return string.Empty;
@@ -52,7 +51,7 @@ namespace wPhoExplorer.View
             // for sending bug reports and suggestions
             EmailComposeTask emailComposeTask = new EmailComposeTask();
 
-            emailComposeTask.To = "<a href=\"mailto:feedback@example.com\">feedback@example.com</a>";
+            emailComposeTask.To = "feedback@example.com";
             emailComposeTask.Subject = "Sent from wAppStore WP7";
             emailComposeTask.Body = "This is a test mail from Email Composer";
 
