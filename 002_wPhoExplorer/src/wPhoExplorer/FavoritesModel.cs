@@ -434,11 +434,14 @@ namespace wPhoExplorer
             bool fl = false;
             if (selectedItems != null && selectedItems.Count > 0)
             {
+                fl = true;
                 foreach (FileItem o in selectedItems)
                 {
-                    fl = FileX.Delete(o.FullFileName, false);
-                    if (!fl)
+                    if (!FileX.Delete(o.FullFileName, false))
+                    {
+                        fl = false;
                         wLogger.Notify("Delete problem. "+o.Title, false, true);
+                    }
                 }
                 RefreshFiles();
             }
