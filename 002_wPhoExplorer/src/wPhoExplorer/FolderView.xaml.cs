@@ -24,6 +24,7 @@ namespace wPhoExplorer
 
         public void Refresh()
         {
+            lstContentSelectedIndex = -1;
             RefreshFolderPath();
             OnPathChanged();
         }
@@ -174,7 +175,7 @@ namespace wPhoExplorer
                         if (file.IndexOf('.') == -1) found = false;
                         else
                         {
-                            switch (file.Substring(file.LastIndexOf('.') + 1))
+                            switch (file.Substring(file.LastIndexOf('.') + 1).ToLower())
                             {
                                 case ("exe7"):
                                 case ("exe"):
