@@ -26,6 +26,14 @@ namespace Tests.Library
             Assert.Equal("hello", stg.GetTextFromFile(d + "/c.log"));
             Assert.Equal(5, stg.GetFileInfo(d + "/a.txt").Size);
             Assert.False(stg.FileExist(d + "/sub/b.txt"));
+            Assert.Equal("hello", new StreamReader(stg.GetMemoryStream(d + "/a.txt")).ReadToEnd());
+
+            var rooted = new Storage { RootDirectory = d };
+            rooted.CreateFile("e/f/g.txt", Text("rooted"));
+            Assert.True(stg.FileExist(d + "/e/f/g.txt"));
+            Assert.Equal("rooted", rooted.GetTextFromFile("e/f/g.txt"));
+            Assert.True(rooted.DeleteDirectory("e"));
+            Assert.False(stg.DirectoryExist(d + "/e"));
 
             Assert.True(stg.DeleteDirectory(d));
             Assert.False(stg.DirectoryExist(d));

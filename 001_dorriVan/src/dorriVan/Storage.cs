@@ -83,7 +83,7 @@ namespace dorriVan
         public FileStream CreateFileStream(string relativeFileName)
         {
             string nativeFileName = Path.Combine(RootDirectory, relativeFileName);
-            CreateDirectory(Path.GetDirectoryName(nativeFileName));
+            CreateDirectory(Path.GetDirectoryName(relativeFileName));
             return isf.CreateFile(nativeFileName);
         }
 
@@ -99,7 +99,7 @@ namespace dorriVan
         public void DeleteFile(string relFileName)
         {
             relFileName = Path.Combine(RootDirectory, relFileName);
-            if (FileExist(relFileName))
+            if (isf.FileExists(relFileName))
                 isf.DeleteFile(relFileName);
         }
 
@@ -114,7 +114,7 @@ namespace dorriVan
             relDir = Path.Combine(RootDirectory, relDir);
             if (relDir == "")
                 return; // don't create the root folder, it is already there.
-            if (!DirectoryExist(relDir))
+            if (!isf.DirectoryExists(relDir))
                 isf.CreateDirectory(relDir);
         }
 
@@ -134,18 +134,18 @@ namespace dorriVan
         public FileStream GetFileStream(string relFileName, FileMode fileMode, FileAccess fileAccess)
         {
             string fileName = Path.Combine(RootDirectory, relFileName);
-            string folder = Path.GetDirectoryName(fileName);
+            string folder = Path.GetDirectoryName(relFileName);
             if (!DirectoryExist(folder))
             {
                 CreateDirectory(folder);
             }
             if ((fileMode == FileMode.Create) || (fileMode == FileMode.CreateNew) ||
                 (fileMode == FileMode.Truncate) ||
-                !FileExist(fileName))
+                !FileExist(relFileName))
             {
-                if (FileExist(fileName))
-                    DeleteFile(fileName);
-                return CreateFileStream(fileName);
+                if (FileExist(relFileName))
+                    DeleteFile(relFileName);
+                return CreateFileStream(relFileName);
             }
             else
                 return isf.OpenFile(fileName, fileMode, fileAccess);
@@ -184,6 +184,7 @@ namespace dorriVan
             {
                 ifs.CopyTo(ms);
             }
+            ms.Position = 0;
             return ms;
         }
 
@@ -277,12 +278,12 @@ namespace dorriVan
                 foreach (string s in subDirs)
                 {
                     // search recursive
-                    string dir = Path.Combine(Path.Combine(RootDirectory, relDir), s);
+                    string dir = Path.Combine(relDir, s);
                     DeleteDirectory(dir);
                 }
-                if (isf.DirectoryExists(relDir))
+                if (DirectoryExist(relDir))
                 {
-                    isf.DeleteDirectory(relDir);
+                    isf.DeleteDirectory(Path.Combine(RootDirectory, relDir));
                 }
                 return true;
             }
