@@ -33,6 +33,7 @@ namespace Tests.Library
             {
                 Assert.Equal(new[] { "a.txt", "sub/b.txt" }, zip.GetFileNamesInZip().OrderBy(n => n));
                 zip.ExtractAll(d + "/out");
+                Assert.Null(zip.GetFileStream("none.txt"));
             }
             Assert.Equal("alpha", stg.GetTextFromFile(d + "/out/a.txt"));
             Assert.Equal("beta", stg.GetTextFromFile(d + "/out/sub/b.txt"));

@@ -70,7 +70,7 @@ namespace dorriVan
             Uri uri = new Uri(filename, UriKind.Relative);
             StreamResourceInfo info = new StreamResourceInfo(stream, null);
             StreamResourceInfo r = Application.GetResourceStream(info, uri);
-            if (stream != null)
+            if (r != null)
             {
                 s = r.Stream;
             }
@@ -125,7 +125,7 @@ namespace dorriVan
             if (stg.DirectoryExist(relPath)) stg.DeleteDirectory(relPath);
             stg.CreateDirectory(relPath);
             // Этап 1 - Запросим список всех файлов внутри архива
-            IEnumerable<string> FilesList = GetFileNamesInZip();
+            IEnumerable<string> FilesList = new List<string>(GetFileNamesInZip());
             foreach (var FileName in FilesList)
             {
                 if (!IsEntryInsideFolder(FileName)) continue;
@@ -211,8 +211,8 @@ namespace dorriVan
 
         public void UnZip(Stream stream, string outputDirectory)
         {
+            using (var zipInputStream = new ZipInputStream(stream))
             {
-                var zipInputStream = new ZipInputStream(stream);
                 ZipEntry ze;
                 while ((ze = zipInputStream.GetNextEntry()) != null)
                 {
