@@ -125,12 +125,15 @@ namespace dorriVan
                 // The serializer is built for Collection<T>, the same type the deserializers
                 // expect.
                 XmlSerializer xmlS = new XmlSerializer(typeof(Collection<T>));
-                stream.SetLength(0);
-                // Disposing the writer also closes the underlying stream.
-                using (TextWriter writer = new StreamWriter(stream))
+                MemoryStream ms = new MemoryStream();
+                // The document is written to memory first, so a failing serializer leaves the
+                // stream as it was.
+                using (TextWriter writer = new StreamWriter(ms))
                 {
                     xmlS.Serialize(writer, entry);
                     writer.Flush();
+                    stream.SetLength(0);
+                    ms.WriteTo(stream);
                     stream.Flush();
                 }
             }
