@@ -76,7 +76,8 @@ namespace Tests.Library
             new MediaLibrary().SavePicture(name, jpeg.ToArray());
 
             Ui.Invoke(() => new BitmapImage().SetSource("isostore:/" + name + ".jpg"));
-            Ui.Invoke(() => new BitmapImage().SetSource("medialib:/" + name));
+            foreach (string lib in new[] { "medialib:", "medialib:/" })
+                Assert.Equal(4, Ui.Invoke(() => { var b = new BitmapImage(); b.SetSource(lib + name); return b.PixelWidth; }));
             var fromUri = Ui.Invoke(() => { var b = new BitmapImage(); b.SetSource("http://example.com/a.png"); return b; });
             Assert.Equal("http://example.com/a.png", fromUri.UriSource.OriginalString);
         }

@@ -29,17 +29,19 @@ namespace dorriVan
                     if (path.Length > 9 && path.ToLower().Substring(0, 9).Equals("medialib:"))
                     {
                         //Medialib:whatever
-                        string name = path.Substring(10);
+                        string name = path.Substring(9).TrimStart('/');
                         MediaLibrary library = new MediaLibrary();
 
                         string uri = "";
                         for (int i = 0; i < library.Pictures.Count; i++)
                         {
                             Picture pic = library.Pictures[i];
-                            Stream stream1 = pic.GetImage();
                             if (name == pic.Name)
                             {
-                                bitmap.SetSource(pic.GetImage());
+                                using (Stream stream1 = pic.GetImage())
+                                {
+                                    bitmap.SetSource(stream1);
+                                }
                                 break;
                             }
                         }
