@@ -69,7 +69,7 @@ namespace dorriVan
             catch (Exception ex)
             {
                 wLogger.I.Exception = ex;
-                MessageBox.Show(info);
+                MessageBox.Show(info + ex.Message);
                 return result;
             }
         }

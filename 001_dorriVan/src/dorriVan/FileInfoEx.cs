@@ -58,7 +58,7 @@ namespace dorriVan
         {
             try
             {
-                return ((((long)fileData.nFileSizeHigh) << 32) + ((long)fileData.nFileSizeLow));
+                return ((((long)fileData.nFileSizeHigh) << 32) + ((long)(uint)fileData.nFileSizeLow));
             }
             catch
             {

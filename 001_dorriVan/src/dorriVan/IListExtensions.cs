@@ -11,7 +11,7 @@ namespace dorriVan
             for (int index = 0; index < items.Count; index++)
             {
                 object currentItem = items[index];
-                if (currentItem.GetHashCode().Equals(item.GetHashCode()))
+                if (currentItem != null && currentItem.GetHashCode().Equals(item.GetHashCode()))
                 {
                     return index;
                 }

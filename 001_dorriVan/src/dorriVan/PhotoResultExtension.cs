@@ -21,17 +21,20 @@ namespace dorriVan
 
             for (int i = 0; i < library.Pictures.Count; i++)
             {
-                Stream libraryPictureStream = library.Pictures[i].GetImage();
-                // Comparing lengths first avoids reading bytes from most non-matching pictures.
-                if (libraryPictureStream.Length == pictureSource)
+                using (Stream libraryPictureStream = library.Pictures[i].GetImage())
                 {
-                    if (IsStreamEqual(libraryPictureStream, pictureStream, 100))
+                    // Comparing lengths first avoids reading bytes from most non-matching pictures.
+                    if (libraryPictureStream.Length == pictureSource)
                     {
-                        fileName = library.Pictures[i].Name;
-                        break;
+                        if (IsStreamEqual(libraryPictureStream, pictureStream, 100))
+                        {
+                            fileName = library.Pictures[i].Name;
+                            break;
+                        }
                     }
                 }
             }
+            library.Dispose();
             return fileName;
         }
 
