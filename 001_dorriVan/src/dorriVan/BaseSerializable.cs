@@ -13,7 +13,7 @@ namespace dorriVan
         {
             try
             {
-                using (Stream stream = GetDataStream(FileMode.Create, FileAccess.Write))
+                using (Stream stream = GetDataStream(FileMode.OpenOrCreate, FileAccess.Write))
                 {
                     SerializeToXML(this, stream);
                 }
@@ -32,11 +32,13 @@ namespace dorriVan
                 {
                     XmlSerializer serializer = new XmlSerializer(entry.GetType());
 
-                    stream.SetLength(0);
-                    using (TextWriter tw = new StreamWriter(stream))
+                    MemoryStream ms = new MemoryStream();
+                    using (TextWriter tw = new StreamWriter(ms))
                     {
                         serializer.Serialize(tw, entry);
                         tw.Flush();
+                        stream.SetLength(0);
+                        ms.WriteTo(stream);
                         tw.Close();
                     }
                 }
