@@ -37,6 +37,12 @@ namespace Tests.Library
             Assert.True(Phone.Until(() => again.DataState == enDataState.Loaded));
             Assert.Equal(a.GUID, again.Items.Single().GUID);
             Assert.Equal("a2", again.Items.Single().Title);
+
+            again.Add(new Named { Title = "b" });   // a type the serializer of BaseEntry items doesn't take
+            again.Save();
+            string xml = Storage.I.GetTextFromFile(name + ".xml");
+            Assert.Contains("<Title>a2</Title>", xml);
+            Assert.EndsWith("</ArrayOfBaseEntry>", xml);
         }
 
         [Fact]

@@ -36,19 +36,5 @@ namespace Tests.Library
             Assert.Equal(2, loaded.SelectedPageIndex);
             Assert.Equal(file, loaded.FileName);
         }
-
-        [Fact]
-        public void Items_kept_as_XML_stay_as_saved_when_a_later_save_fails()
-        {
-            string name = Phone.NewFolder();
-            var m = new ActionPopupStorage<BaseEntry>(name);
-            m.Add(new BaseEntry { Title = "a" });
-            m.Save();
-            m.Add(new Named { Title = "b" });   // a type the serializer of BaseEntry items doesn't take
-            m.Save();
-            string xml = Storage.I.GetTextFromFile(name + ".xml");
-            Assert.Contains("<Title>a</Title>", xml);
-            Assert.EndsWith("</ArrayOfBaseEntry>", xml);
-        }
     }
 }
