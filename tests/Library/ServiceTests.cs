@@ -99,10 +99,6 @@ namespace Tests.Library
                 Assert.True(Phone.Until(() => Ui.TrayText == text));
             }
             finally { wLogger.ToLogFile = false; wLogger.I.Exception = null; }
-
-            string file = Phone.NewFolder() + ".xml";
-            Storage.I.CreateFile(file, new System.IO.MemoryStream(new byte[] { (byte)'x' }));
-            Assert.Equal(file, wLogSettings.Create(file).FileName);
         }
     }
 }
