@@ -19,8 +19,9 @@ namespace dorriVan
             _timer.Interval = TimeSpan.FromMilliseconds(500);
             _timer.Tick += new EventHandler(ticktock);
 
-            //disables pivot swipe when touching slider
-            Touch.FrameReported += new TouchFrameEventHandler(Touch_FrameReported);
+            //disables pivot swipe when touching slider, while the control is on the page shown
+            Loaded += delegate { Touch.FrameReported += new TouchFrameEventHandler(Touch_FrameReported); };
+            Unloaded += delegate { Touch.FrameReported -= new TouchFrameEventHandler(Touch_FrameReported); };
 
             mediaElement.AutoPlay = false;
         }

@@ -26,7 +26,9 @@ namespace wPhoExplorer
         {
             InitializeComponent();
 
-            Touch.FrameReported += new TouchFrameEventHandler(Touch_FrameReported);
+            // Touches are followed while the control is on the page shown.
+            Loaded += delegate { Touch.FrameReported += new TouchFrameEventHandler(Touch_FrameReported); };
+            Unloaded += delegate { Touch.FrameReported -= new TouchFrameEventHandler(Touch_FrameReported); };
         }
 
         public string CurrentPath

@@ -1,6 +1,6 @@
 // Stands in for the Windows Phone platform: the element tree. Elements keep their parent and children,
-// inherit DataContext, find names in the XAML namescope that made them, raise Loaded when they join a
-// live tree, and raise the input events the host gives them (bubbling to their parents).
+// inherit DataContext, find names in the XAML namescope that made them, raise Loaded and Unloaded as
+// they join and leave a live tree, and raise the input events the host gives them (bubbling to their parents).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,7 +85,16 @@ namespace System.Windows
         {
             var gone = new List<UIElement>();
             Collect(this, gone, false);
+            if (gone.Count == 0) return;
             foreach (var e in gone) e.isLoaded = false;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                foreach (var e in gone)
+                {
+                    var f = e as FrameworkElement;
+                    if (f != null) f.RaiseUnloaded();
+                }
+            }));
         }
 
         static void Collect(UIElement e, List<UIElement> list, bool notLoaded)
@@ -216,6 +225,10 @@ namespace System.Windows
         public event RoutedEventHandler Loaded;
 
         internal void RaiseLoaded() { var h = Loaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
+
+        public event RoutedEventHandler Unloaded;
+
+        internal void RaiseUnloaded() { var h = Unloaded; if (h != null) h(this, new RoutedEventArgs { OriginalSource = this }); }
 
         #region Names
         public object FindName(string name)
