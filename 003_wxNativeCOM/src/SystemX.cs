@@ -41,7 +41,7 @@ namespace wxNativeCOM
             return CoreDll.FormatMessage(errorCode) ?? string.Format("Unknown error {0} (0x{0:X})", errorCode);
         }
 
-        public static bool ExitWindowsEx(enExitWnidowsEx flags)
+        public static bool ExitWindowsEx(enExitWindowsEx flags)
         {
             return FileX.Result(CoreDll.ExitWindowsEx((uint)flags, 0));
         }

@@ -1,6 +1,6 @@
 namespace wxNativeCOM
 {
-    public enum enExitWnidowsEx : uint
+    public enum enExitWindowsEx : uint
     {
         EWX_REBOOT = 2
     }

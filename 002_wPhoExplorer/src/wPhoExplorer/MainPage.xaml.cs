@@ -161,7 +161,7 @@ namespace wPhoExplorer
         private void miRestart_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("Really ?", "Restart device", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                SystemX.ExitWindowsEx(enExitWnidowsEx.EWX_REBOOT);
+                SystemX.ExitWindowsEx(enExitWindowsEx.EWX_REBOOT);
         }
 
         private void myPanorama_SelectionChanged(object sender, SelectionChangedEventArgs e)
