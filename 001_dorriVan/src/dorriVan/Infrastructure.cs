@@ -25,7 +25,7 @@ namespace dorriVan
         bool Add(object item);
         bool Edit(object item);
         bool Remove(object item);
-        bool Exist(object DataContext);
+        bool Exist(object item);
 
         void Save();
 

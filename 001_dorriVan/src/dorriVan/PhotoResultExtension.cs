@@ -15,7 +15,7 @@ namespace dorriVan
         public static String GetFileName(this PhotoResult picture)
         {
             Stream pictureStream = picture.ChosenPhoto;
-            Int64 pictureSource = picture.ChosenPhoto.Length;
+            Int64 pictureLength = picture.ChosenPhoto.Length;
             MediaLibrary library = new MediaLibrary();
             String fileName = String.Empty;
 
@@ -24,7 +24,7 @@ namespace dorriVan
                 using (Stream libraryPictureStream = library.Pictures[i].GetImage())
                 {
                     // Comparing lengths first avoids reading bytes from most non-matching pictures.
-                    if (libraryPictureStream.Length == pictureSource)
+                    if (libraryPictureStream.Length == pictureLength)
                     {
                         if (IsStreamEqual(libraryPictureStream, pictureStream, 100))
                         {
@@ -49,12 +49,12 @@ namespace dorriVan
             b.Position = 0;
 
             int i;
-            Int32 nTo = 0;
-            while ((i = a.ReadByte()) >= 0 && nTo < precision)
+            Int32 compared = 0;
+            while ((i = a.ReadByte()) >= 0 && compared < precision)
             {
                 if (i != b.ReadByte())
                     return false;
-                nTo++;
+                compared++;
             }
             return true;
         }    

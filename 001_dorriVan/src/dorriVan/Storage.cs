@@ -177,10 +177,10 @@ namespace dorriVan
 
         }
 
-        public Stream GetMemoryStream(string ThumbFileName)
+        public Stream GetMemoryStream(string relFileName)
         {
             MemoryStream ms = new MemoryStream();
-            using (var ifs = this.GetFileStream(ThumbFileName))
+            using (var ifs = this.GetFileStream(relFileName))
             {
                 ifs.CopyTo(ms);
             }

@@ -42,16 +42,16 @@ namespace dorriVan
         }
         public static void SetTile(string imageFile, string frontInfo, int frontInfoSize, string backTitle, string backInfo, int backInfoSize, string backImageFile, string title = null)
         {
-            Uri fuiri = null;
-            Uri buiri = null;
+            Uri frontImageUri = null;
+            Uri backImageUri = null;
             // The returned Uris are fixed paths known at once, but the files behind them are
             // written only after each logo loads, so the tile update sits in the innermost
             // callback.
             Helper.Invoke(() =>
             {
-            fuiri = SetFirstTile(imageFile, frontInfo, frontInfoSize, 0, () =>
+            frontImageUri = SetFirstTile(imageFile, frontInfo, frontInfoSize, 0, () =>
             {
-                buiri = SetSecondTile(backImageFile, backInfo, backInfoSize, 0, () =>
+                backImageUri = SetSecondTile(backImageFile, backInfo, backInfoSize, 0, () =>
                 {
                     var appTile = ShellTile.ActiveTiles.First();
                     if (appTile != null)
@@ -59,9 +59,9 @@ namespace dorriVan
                         var tileData = new StandardTileData
                         {
 							Title = title,
-							BackgroundImage = fuiri,
+							BackgroundImage = frontImageUri,
 							BackTitle = backTitle,
-							BackBackgroundImage = buiri
+							BackBackgroundImage = backImageUri
 						}; 
 						appTile.Update(tileData);
 					} 

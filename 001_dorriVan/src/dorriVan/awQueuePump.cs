@@ -10,7 +10,7 @@ namespace dorriVan
 
         private ActionEntry aEntry;
         private Queue<IActionWorker> queueWorkers;
-        private AsyncCompletedHandler bs;
+        private AsyncCompletedHandler asyncCompleted;
         private IActionWorker currentWorker;
 
         // Methods
@@ -51,10 +51,10 @@ namespace dorriVan
 
         protected virtual void OnAsyncCompleted()
         {
-            AsyncCompletedHandler returnValue = this.bs;
-            if (returnValue != null)
+            AsyncCompletedHandler handler = this.asyncCompleted;
+            if (handler != null)
             {
-                returnValue(this, this.aEntry);
+                handler(this, this.aEntry);
             }
         }
 
@@ -83,24 +83,24 @@ namespace dorriVan
             add
             {
                 AsyncCompletedHandler firstValue;
-                AsyncCompletedHandler secondValue = this.bs;
+                AsyncCompletedHandler secondValue = this.asyncCompleted;
                 do
                 {
                     firstValue = secondValue;
                     AsyncCompletedHandler handler2 = (AsyncCompletedHandler)Delegate.Combine(firstValue, value);
-                    secondValue = Interlocked.CompareExchange<AsyncCompletedHandler>(ref this.bs, handler2, firstValue);
+                    secondValue = Interlocked.CompareExchange<AsyncCompletedHandler>(ref this.asyncCompleted, handler2, firstValue);
                 }
                 while (secondValue != firstValue);
             }
             remove
             {
                 AsyncCompletedHandler firstValue;
-                AsyncCompletedHandler secondValue = this.bs;
+                AsyncCompletedHandler secondValue = this.asyncCompleted;
                 do
                 {
                     firstValue = secondValue;
                     AsyncCompletedHandler handler2 = (AsyncCompletedHandler)Delegate.Remove(firstValue, value);
-                    secondValue = Interlocked.CompareExchange<AsyncCompletedHandler>(ref this.bs, handler2, firstValue);
+                    secondValue = Interlocked.CompareExchange<AsyncCompletedHandler>(ref this.asyncCompleted, handler2, firstValue);
                 }
                 while (secondValue != firstValue);
             }

@@ -13,12 +13,11 @@ namespace dorriVan
         public static void Show(object dataContext,string title, EventHandler<EventArgs> selectedEvent=null)
         {
             wNavHelper.Navigate("dradaRex;component/Pages/pgItemsDialog", "", () => {
-                object m = (((PhoneApplicationFrame)Application.Current.RootVisual).Content);
-                pgItemsDialog i = m as pgItemsDialog;
-                i.Title=title;
-                i.DataContext = dataContext;
+                pgItemsDialog page = ((PhoneApplicationFrame)Application.Current.RootVisual).Content as pgItemsDialog;
+                page.Title=title;
+                page.DataContext = dataContext;
                 if (selectedEvent != null) {
-                    i.Selected += selectedEvent;
+                    page.Selected += selectedEvent;
                 }
             });
         }

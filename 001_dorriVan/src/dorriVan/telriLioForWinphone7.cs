@@ -402,12 +402,12 @@ namespace dorriVan
 
                         case wNumTextBoxEnum.Double:
                         {
-                            string newValue = "";
+                            string zeros = "";
                             for (int i = 0; i < Math.Abs(textBox.DecimalPlaces); i++)
                             {
-                                newValue = newValue + '0';
+                                zeros = zeros + '0';
                             }
-                            textBox.Text = string.Format("{0:0." + newValue + "}" , textBox.val);
+                            textBox.Text = string.Format("{0:0." + zeros + "}" , textBox.val);
                             break;
                         }
                     }

@@ -15,8 +15,8 @@ namespace dorriVan
     public class wLogger: NotifyPropertyChanged
     {
         // Fields
-        private static System.Windows.Media.Color bc;
-        private static System.Windows.Media.Color fc;
+        private static System.Windows.Media.Color trayBackgroundColor;
+        private static System.Windows.Media.Color trayForegroundColor;
         private System.Exception exception;
         private bool progressBarVisible;
         private string resultText;
@@ -267,8 +267,8 @@ namespace dorriVan
         public static void SetProgressIndicator(wPage wPage)
         {
             SystemTray.SetProgressIndicator(wPage, progressIndicator);
-            bc = SystemTray.BackgroundColor;
-            fc = SystemTray.ForegroundColor;
+            trayBackgroundColor = SystemTray.BackgroundColor;
+            trayForegroundColor = SystemTray.ForegroundColor;
             SystemTray.Opacity = 0.7;
         }
 

@@ -27,9 +27,9 @@ namespace dorriVan
 
     public class MsgCommandEventArgs : EventArgs
     {
-        public MsgCommandEventArgs(MsgCommand ea)
+        public MsgCommandEventArgs(MsgCommand msgCommand)
         {
-            MsgCommand = ea;
+            MsgCommand = msgCommand;
         }
         public MsgCommand MsgCommand { get; set; }
     }

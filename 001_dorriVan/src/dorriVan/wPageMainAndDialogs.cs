@@ -28,7 +28,7 @@ namespace dorriVan
     /// </summary>
     private ApplicationBarMenuItem miAbout;
 
-    #region SelectedPanoramaIndex DependecyProperty Database
+    #region SelectedPanoramaIndex DependencyProperty
     /// <summary>
     /// Defaults to 0, and every change of the value goes through
     /// SelectedPanoramaIndexPropertyChanged.
@@ -42,7 +42,7 @@ namespace dorriVan
     /// </summary>
     private static bool setDefaultItem = true;
     /// <summary>
-    /// Call when SelectedIndexPropery is changed
+    /// Call when SelectedPanoramaIndexProperty is changed
     /// </summary>
     /// <param name="dpObj"></param>
     /// <param name="change"></param>
@@ -64,7 +64,7 @@ namespace dorriVan
             // and goes to the logger.
             if (pan != null && pan.Items.Count > num)
             {
-              pan.DefaultItem = pan.Items[(int)change.NewValue];
+              pan.DefaultItem = pan.Items[num];
             }
           }
         }
@@ -103,7 +103,7 @@ namespace dorriVan
       Helper.Invoke(new Action(delegate { this.SelectedPanoramaIndex = value; wPageMain.setDefaultItem = true; }), true, null);
     }
 
-    #endregion // SelectedPanoramaIndex DependecyProperty Database
+    #endregion // SelectedPanoramaIndex DependencyProperty
 
     #region Construction
 

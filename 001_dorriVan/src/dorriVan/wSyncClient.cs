@@ -28,10 +28,10 @@ namespace dorriVan
             Close();
         }
 
-        protected virtual void OnMsgCommandReceived(MsgCommand e)
+        protected virtual void OnMsgCommandReceived(MsgCommand command)
         {
             EventHandler<MsgCommandEventArgs> handler = MsgCommandReceived;
-            if (handler != null) handler(this, new MsgCommandEventArgs(e));
+            if (handler != null) handler(this, new MsgCommandEventArgs(command));
         }
 
         public event EventHandler<MsgCommandEventArgs> MsgCommandReceived;

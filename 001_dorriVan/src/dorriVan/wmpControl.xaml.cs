@@ -9,7 +9,7 @@ namespace dorriVan
 {
     public partial class wmpControl : UserControl
     {
-        TimeSpan _position;
+        TimeSpan _duration;
         DispatcherTimer _timer;
 
         public wmpControl()
@@ -48,7 +48,7 @@ namespace dorriVan
         {
             if (mediaElement.NaturalDuration.HasTimeSpan)
             {
-                _position = mediaElement.NaturalDuration.TimeSpan;
+                _duration = mediaElement.NaturalDuration.TimeSpan;
                 sliderPosition.Maximum = mediaElement.NaturalDuration.TimeSpan.TotalMilliseconds;
 
                 sliderPosition.Value = 0;

@@ -30,7 +30,7 @@ namespace dradaRex.Controls
         //-----------------------------------------------------------------------//
         // Events
         //-----------------------------------------------------------------------//
-        #region nOnNavigatedTo and OnNavigatedFrom
+        #region OnNavigatedTo and OnNavigatedFrom
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
