@@ -73,7 +73,7 @@ namespace dorriVan
             {
                 try
                 {
-                    return ((ActionEntryModel<T>)SelectedModel).SelectedItem;
+                    return SelectedModel.SelectedItem;
                 }
                 catch
                 {
@@ -85,7 +85,7 @@ namespace dorriVan
             {
                 try
                 {
-                    ((ActionEntryModel<T>)SelectedModel).SelectedItem = (T)value;
+                    SelectedModel.SelectedItem = (T)value;
                 }
                 catch (Exception ex)
                 {

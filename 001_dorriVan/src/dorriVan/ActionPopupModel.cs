@@ -107,7 +107,7 @@ namespace dorriVan
         private IList GetSelectedItems()
         {
             List<IBaseEntry> selected = new List<IBaseEntry>();
-            foreach (T item in (Collection<T>)items)
+            foreach (T item in items)
             {
                 IBaseEntry entry = (IBaseEntry)item;
                 if (entry.IsSelected) selected.Add(entry);

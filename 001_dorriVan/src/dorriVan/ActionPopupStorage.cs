@@ -166,7 +166,7 @@ namespace dorriVan
                 {
                     using (StringReader reader = new StringReader(text))
                     {
-                        collection = DeserializeFromXML(new StringReader(text));
+                        collection = DeserializeFromXML(reader);
                     }
                 }
                 return collection;

@@ -32,15 +32,14 @@ namespace dorriVan
                         string name = path.Substring(9).TrimStart('/');
                         MediaLibrary library = new MediaLibrary();
 
-                        string uri = "";
                         for (int i = 0; i < library.Pictures.Count; i++)
                         {
                             Picture pic = library.Pictures[i];
                             if (name == pic.Name)
                             {
-                                using (Stream stream1 = pic.GetImage())
+                                using (Stream stream = pic.GetImage())
                                 {
-                                    bitmap.SetSource(stream1);
+                                    bitmap.SetSource(stream);
                                 }
                                 break;
                             }

@@ -9,8 +9,7 @@ namespace dorriVan
         public static long ToInt64(this Guid value)
         {
             var data = value.ToByteArray();
-            long result = BitConverter.ToInt64(data, 0);
-            return result;
+            return BitConverter.ToInt64(data, 0);
         }
     }
 }

@@ -23,8 +23,7 @@ namespace dorriVan
                 if (info.IndexOf("http") != -1)
                 {
                     ImageSourceConverter converter = new ImageSourceConverter();
-                    ImageSource imageSource = converter.ConvertFromString(info) as ImageSource;
-                    return imageSource;
+                    return converter.ConvertFromString(info) as ImageSource;
                 }
                 else
                 {

@@ -264,9 +264,7 @@ namespace dorriVan
         {
             string folder = Path.Combine(RootDirectory, dir);
 
-            string[] files = isf.GetDirectoryNames(Path.Combine(folder, searchPattern));
-
-            return files;
+            return isf.GetDirectoryNames(Path.Combine(folder, searchPattern));
         }
 
         public bool DeleteDirectory(string relDir)
@@ -297,9 +295,7 @@ namespace dorriVan
 
         public FileInfoEx GetFileInfo(string fileName)
         {
-            FileInfoEx inf = new FileInfoEx(fileName, this);
-
-            return inf;
+            return new FileInfoEx(fileName, this);
         }
 
         #endregion
@@ -308,7 +304,7 @@ namespace dorriVan
         #region Misc
         public static string GetSizeAsString(long size, string space = " ")
         {
-            double sz = (double)size;
+            double sz = size;
             string speicher = "Bytes";
 
             if (size >1023)

@@ -130,7 +130,6 @@ namespace dorriVan
             {
                 if (!IsEntryInsideFolder(FileName)) continue;
                 string fullFileName = Path.Combine(relPath, FileName);
-                string fullPath = Path.Combine(stg.RootDirectory, fullFileName);
                 Stream source = GetFileStream(FileName);
                 stg.CreateFile(fullFileName, source);
             }
