@@ -75,7 +75,7 @@ namespace wPhoExplorer
             {
                 try
                 {
-                    string fileName = (selectedItem != null ? selectedItem.ToString() : "");
+                    string folderName = (selectedItem != null ? selectedItem.ToString() : "");
                     string path = (selectedItem != null ? selectedItem.FullPath : "\\");
                     switch ((enFolderAction)enAction)
                     {
@@ -94,7 +94,7 @@ namespace wPhoExplorer
                             { RefreshFolders(); }
                             break;
                         case enFolderAction.RenameDir:
-                            RenameDir(CurrentPath, Path.GetFileName(fileName));
+                            RenameDir(CurrentPath, Path.GetFileName(folderName));
                             break;
                         case enFolderAction.DeleteDir:
                             res = StorageX.RemoveDir(path);
@@ -224,7 +224,7 @@ namespace wPhoExplorer
             }), true);
         }
 
-        public void SwitchToFiles(FolderItem fi, int actIndex)
+        public void SwitchToFiles(FolderItem fi, int panoramaIndex)
         {
             if (DirectoryX.Exists(fi.FullPath))
             {
@@ -232,7 +232,7 @@ namespace wPhoExplorer
                 {
                     SelectedFolder = fi;
                     this.CurrentPath = fi.FullPath;
-                    Model.I.SelectedPanoramaIndex = actIndex;
+                    Model.I.SelectedPanoramaIndex = panoramaIndex;
                 }), true);
             }
             else

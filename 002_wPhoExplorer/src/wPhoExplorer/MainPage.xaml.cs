@@ -22,11 +22,11 @@ namespace wPhoExplorer
         {
             InitializeComponent();
             this.DataContext = Model.I;
-            Model.I.Files.RefreshFinished += new EventHandler(Instance_RefreshFinished);
+            Model.I.Files.RefreshFinished += new EventHandler(Files_RefreshFinished);
             Model.I.Folders.CurrentPath = "\\";
         }
 
-        void Instance_RefreshFinished(object sender, EventArgs e)
+        void Files_RefreshFinished(object sender, EventArgs e)
         {
             this.Focus();
         }
@@ -50,7 +50,6 @@ namespace wPhoExplorer
 
             StorageInfo s = default(StorageInfo);
             FileX.GetDiskFreeSpaceEx(ref s);
-            double p = s.FreePercentage;
 
             wPhoExplorerAgent.ScheduledAgent.SetTile();
         }
@@ -60,7 +59,7 @@ namespace wPhoExplorer
             pgAbout.Show(this);
         }
 
-        private void FolderControl_DirectoryChanged(object sender, EventArgs e)
+        private void FolderControl_SelectedFolderChanged(object sender, EventArgs e)
         {
             Model.I.Folders.SelectedFolder = FolderControl.SelectedFolder;
         }
@@ -189,7 +188,7 @@ namespace wPhoExplorer
             wPhoCommon.wPhoStatusOpen();
         }
 
-        private void miOpen_Click(object sender, GestureEventArgs e)
+        private void btOpen_Tap(object sender, GestureEventArgs e)
         {
             Model.I.Files.OpenSelected();
         }
