@@ -54,7 +54,6 @@ namespace wxNativeCOM
         		    var bitmap = ScreenX.GetCapturedWritableBitmap(width, height); 
         		    using(System.IO.Stream fileStream = ScreenX.GetCapturedStream(width, height, quality))
         		    {
-        		        var x = fileStream.Position;
         		        fileStream.Seek(0, System.IO.SeekOrigin.Begin);
         		        var fileName = string.Format("SC_{0}", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss:ffff tt")); 
         		        var mediaLibrary = new Microsoft.Xna.Framework.Media.MediaLibrary();

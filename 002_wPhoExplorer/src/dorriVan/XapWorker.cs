@@ -95,8 +95,7 @@ namespace dorriVan
             string xapStorage = string.Format(@"\Applications\Data\{0}\Data\IsolatedStore\", productId);
             string xapFullName = Path.Combine(xapStorage, appEntry.FileName);
 
-            global::ApplicationApi.Application ctx = new global::ApplicationApi.Application(xapFullName, appEntry.GUID);
-            return ctx;
+            return new global::ApplicationApi.Application(xapFullName, appEntry.GUID);
 
         }
 
@@ -109,8 +108,8 @@ namespace dorriVan
                 if (ctx.IsInstalled())
                     ctx.Uninstall();
 
-                Thread asyncWrite = new Thread(this.InstallThread);
-                asyncWrite.Start(ctx);
+                Thread installThread = new Thread(this.InstallThread);
+                installThread.Start(ctx);
             }
             catch (Exception ex)
             {
@@ -134,8 +133,8 @@ namespace dorriVan
 
                 if (fl)// it's async operation
                 {
-                    Thread asyncWrite = new Thread(this.InstallThread);
-                    asyncWrite.Start(ctx);
+                    Thread installThread = new Thread(this.InstallThread);
+                    installThread.Start(ctx);
                 }
                 else
                 {
@@ -201,8 +200,6 @@ namespace dorriVan
         {
             try
             {
-                string args = "_default";
-                string uri = string.Format("app://{0}/{1}", guid.ToString("D").ToUpper(), args);
                 global::ApplicationApi.Launch(guid, "_default");
 
                 return true;

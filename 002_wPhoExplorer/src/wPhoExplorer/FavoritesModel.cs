@@ -129,7 +129,7 @@ namespace wPhoExplorer
 
         public static void ToCopyDir(bool cut, string srcPath)
         {
-            flCut = cut == true;
+            flCut = cut;
             AddToCopy(new List<FileItem> { new FileItem { FullFileName = srcPath } });
             flPasteFile = false;
         }

@@ -84,8 +84,7 @@ namespace wPhoExplorer
         private void RefreshFolderPath()
         {
             selIndex = -1;
-            var plp = plPath;
-            plp.Children.Clear();//Anzeige löschen
+            plPath.Children.Clear();//Anzeige löschen
             //Wenn der Path länger als 1 ist
             if (Model.I.Folders.CurrentPath.Length > 1)
             {
@@ -93,7 +92,7 @@ namespace wPhoExplorer
                 string[] sStrings = Model.I.Folders.CurrentPath.Split('\\');
                 if (sStrings.Length > 1)
                 {
-                    plp.Children.Clear();//Anzeige löschen
+                    plPath.Children.Clear();//Anzeige löschen
                     string sPathTmp = "";
                     for (int i = 0; i < sStrings.Length - 1; i++)
                     {
@@ -106,7 +105,7 @@ namespace wPhoExplorer
                         sPathTmp += bt.Content;
                         bt.Tag = this;
                         bt.DataContext = sPathTmp;
-                        plp.Children.Add(bt);
+                        plPath.Children.Add(bt);
                     }
                 }
             }
@@ -157,8 +156,7 @@ namespace wPhoExplorer
                 {
                     path = path.Substring(0, path.Length - 1);
                 }
-                string sH = path.Substring(0, path.LastIndexOf('\\'));
-                path = sH;
+                path = path.Substring(0, path.LastIndexOf('\\'));
             }
             if (path == "")
             {
@@ -192,8 +190,7 @@ namespace wPhoExplorer
             {
                 try
                 {
-                    FolderItem fi = (FolderItem)lbDirs.SelectedItem;
-                    return fi;
+                    return (FolderItem)lbDirs.SelectedItem;
                 }
                 catch
                 {
@@ -213,7 +210,7 @@ namespace wPhoExplorer
 
         private void HitTestVisible(bool flag)
         {
-            Panorama panorama = ControlFinder.FindParent<Panorama>(this as UIElement);
+            Panorama panorama = ControlFinder.FindParent<Panorama>(this);
 
             if (panorama != null)
             {
